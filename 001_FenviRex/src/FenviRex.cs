@@ -236,7 +236,7 @@ namespace FenviRex
 			}
 		}
 
-		public void Log(string msg, LogSeverity severity, Exception e = null, bool doSync = false)
+		public void Log(string msg, LogSeverity severity = LogSeverity.Info, Exception e = null, bool doSync = false)
 		{
 			LogEntry entry = new LogEntry(msg, severity) { Error = e };
 			lock (_entries)

@@ -14,7 +14,13 @@ namespace FenviRex
     /// <summary>Warning</summary>
     Warning,
     /// <summary>Fatal errors</summary>
-    Fatal
+    Fatal,
+    /// <summary>Errors</summary>
+    Error,
+    /// <summary>Detailed information</summary>
+    Verbose,
+    /// <summary>Tracing</summary>
+    Trace
   }
 
   /// <summary>

@@ -90,7 +90,7 @@ namespace FenviRex
     /// <param name="level">the severity level</param>
     /// <param name="e">the exception, if any</param>
     /// <param name="doSync">whether to send the message synchronously</param>
-    protected void SendLogMessage( string msg, LogSeverity level, Exception e = null, bool doSync = false )
+    protected void SendLogMessage( string msg, LogSeverity level = LogSeverity.Info, Exception e = null, bool doSync = false )
     {
       // Every entry is stamped with the source given to the constructor.
       var args = new LogEntryEventArgs( msg, level ) { Error = e, Source = _source };

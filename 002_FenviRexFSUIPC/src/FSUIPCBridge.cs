@@ -1096,7 +1096,7 @@ namespace FenviRex.FSUIPC
 
             // Fallback: If Code not already set by aircraft-specific SDK
             if (String.IsNullOrEmpty(ai.Code))
-               ai.Code = RegTools.ReadINI("General", (SimulatorVersion == SimVersion.FS2020) ? "icao_type_designator" : "atc_model", String.Empty, airCfg).ToUpper();
+               ai.Code = RegTools.ReadINI("General", (SimulatorVersion == SimVersion.MSFS_20) ? "icao_type_designator" : "atc_model", String.Empty, airCfg).ToUpper();
 
             // Level-D 767 LDS
             if (ai.SDK == AircraftSDK.LevelD767 && !_lds.Connected)
@@ -1316,10 +1316,10 @@ namespace FenviRex.FSUIPC
                int junk = 0;
 
                // Each key indexes TANK_OFFSETS directly, so Tank values must stay within 0 to 10.
-               // Tank.None is skipped. The value is written to the level offset as a raw int.
+               // Tank.Unknown is skipped. The value is written to the level offset as a raw int.
                foreach (var ftMax in value.Keys)
                {
-                  if (ftMax == Tank.None)
+                  if (ftMax == Tank.Unknown)
                      continue;
 
                   int tmp = (int)value[ftMax];
@@ -1358,7 +1358,7 @@ namespace FenviRex.FSUIPC
             if (temp.Contains(nm))
                return PayloadType.Galley;
          }
-         return PayloadType.Pax;
+         return PayloadType.Passenger;
       }
 
       private readonly IList<PayloadStation> _payload = new List<PayloadStation>();
@@ -1800,7 +1800,7 @@ namespace FenviRex.FSUIPC
                   return "Lockheed-Martin Prepar3D";
                case SimVersion.P3Dx64:
                   return "Lockheed-Martin Prepar3D/64";
-               case SimVersion.FS2020:
+               case SimVersion.MSFS_20:
                   return "Microsoft Flight Simulator 2020";
                case SimVersion.Auto:
                   return "MSFS/Prepar3D";
@@ -1817,7 +1817,7 @@ namespace FenviRex.FSUIPC
       /// <summary>
       /// Every simulator except FS2004 is treated as FSX-like.
       /// </summary>
-      private bool IsLikeFSX => SimulatorVersion != SimVersion.FS2004;
+      private bool IsLikeFSX => SimulatorVersion != SimVersion.FS9;
 
       public BridgeStatistics Statistics
       {
@@ -2024,7 +2024,7 @@ namespace FenviRex.FSUIPC
 
             SimulatorVersion = (SimVersion)simVer;
             _platformInfo.PluginInfo = new Version(fsuipcVer);
-            _platformInfo.Is64Bit = (SimulatorVersion == SimVersion.P3Dx64 || SimulatorVersion == SimVersion.FS2020);
+            _platformInfo.Is64Bit = (SimulatorVersion == SimVersion.P3Dx64 || SimulatorVersion == SimVersion.MSFS_20);
 
             _uipc.FSUIPC_Get(subVerToken, ref simSubVer);
             switch (SimulatorVersion)
@@ -2040,7 +2040,7 @@ namespace FenviRex.FSUIPC
                      SendLogMessage(String.Format("Obsolete {0} version detected, please upgrade!", FSNames[simVer]), LogSeverity.Warning, null, false);
                   }
                   break;
-               case SimVersion.FS2020:
+               case SimVersion.MSFS_20:
                   // For FS2020 the sub-version is major × 100 + minor.
                   _platformInfo.VersionInfo = new Version(simSubVer / 100, simSubVer % 100);
                   SendLogMessage(String.Format("Connected to Flight Simulator 2020 v{0}.{1}", _platformInfo.VersionInfo.Major, _platformInfo.VersionInfo.Minor), LogSeverity.Info, null, false);
@@ -2070,7 +2070,7 @@ namespace FenviRex.FSUIPC
                   break;
                default:
                   // Older simulators get the major version as code + 2. FS2004 also gets minor 1.
-                  _platformInfo.VersionInfo = new Version(simVer + 2, ((SimulatorVersion == SimVersion.FS2004) ? 1 : 0));
+                  _platformInfo.VersionInfo = new Version(simVer + 2, ((SimulatorVersion == SimVersion.FS9) ? 1 : 0));
                   SendLogMessage(String.Format("Connected to {0}", FSNames[simVer]), LogSeverity.Info, null, false);
                   SendLogMessage(String.Format("Simulator version {0}.{1}", _platformInfo.VersionInfo.Major, _platformInfo.VersionInfo.Minor), LogSeverity.Verbose, null, false);
                   break;
@@ -3177,7 +3177,7 @@ namespace FenviRex.FSUIPC
 
             byte vChange = GetByte(positionData[isCockpitView, 2]);
             // View codes below 2 count as cockpit view, or below 3 on FS2004.
-            pd.CockpitView = (vChange < (SimulatorVersion == SimVersion.FS2004 ? 3 : 2));
+            pd.CockpitView = (vChange < (SimulatorVersion == SimVersion.FS9 ? 3 : 2));
 
             // Transponder & Radios
             pd.NetworkConnected = GetBoolean(positionData[OnlineNetworkConnected, 2]);
@@ -3238,11 +3238,11 @@ namespace FenviRex.FSUIPC
                asoboHack = (GetByte(GSX[GSX_Pushback, 2]) == 1);
 
                if (GetByte(GSX[GSX_Catering, 2]) == 5)
-                  pd.GroundOperations |= GroundStatus.Catering;
+                  pd.GroundOperations |= GroundStatus.Cater;
                if (GetByte(GSX[GSX_Refueling, 2]) == 5)
-                  pd.GroundOperations |= GroundStatus.Fuel;
+                  pd.GroundOperations |= GroundStatus.Refuel;
                if (GetByte(GSX[GSX_Deicing, 2]) == 5)
-                  pd.GroundOperations |= GroundStatus.Deicing;
+                  pd.GroundOperations |= GroundStatus.Deice;
 
                if (GetByte(GSX[GSX_Boarding, 2]) == 5)
                {
@@ -3250,7 +3250,7 @@ namespace FenviRex.FSUIPC
                   short BTotalPax = GetShort(GSX[GSX_PaxCount, 2]);
                   short BPaxLoaded = GetShort(GSX[GSX_PaxLoaded, 2]);
 
-                  if (GetByte(GSX[GSX_CargoLoaded, 2]) < 100) pd.GroundOperations |= GroundStatus.CargoLoading;
+                  if (GetByte(GSX[GSX_CargoLoaded, 2]) < 100) pd.GroundOperations |= GroundStatus.Baggage;
                   if (BPaxLoaded < BTotalPax) pd.GroundOperations |= GroundStatus.Boarding;
                }
                else if (GetByte(GSX[GSX_Deboarding, 2]) == 5)
@@ -3259,8 +3259,8 @@ namespace FenviRex.FSUIPC
                   short DTotalPax = GetShort(GSX[GSX_PaxCount, 2]);
                   short DPaxLoaded = GetShort(GSX[GSX_PaxUnloaded, 2]);
 
-                  if (GetByte(GSX[GSX_CargoUnloaded, 2]) < 100) pd.GroundOperations |= GroundStatus.CargoUnloading;
-                  if (DPaxLoaded < DTotalPax) pd.GroundOperations |= GroundStatus.Deboarding;
+                  if (GetByte(GSX[GSX_CargoUnloaded, 2]) < 100) pd.GroundOperations |= GroundStatus.DeBaggage;
+                  if (DPaxLoaded < DTotalPax) pd.GroundOperations |= GroundStatus.DeBoarding;
                }
             }
 

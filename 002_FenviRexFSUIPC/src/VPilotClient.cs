@@ -114,7 +114,7 @@ namespace FenviRex.FSUIPC
                 cvs = cmdView.CreateViewStream();
 
                 // Success
-                SendLogMessage("Opened VPilot memory-mapped files", LogSeverity.DEBUG);
+                SendLogMessage("Opened VPilot memory-mapped files", LogSeverity.Debug);
                 // Set only after all three files and views exist.
                 Connected = true;
             }
@@ -364,7 +364,7 @@ namespace FenviRex.FSUIPC
             _triggerCMD.Dispose();
             _lockMM.Dispose();
             _lockCMD.Dispose();
-            SendLogMessage("Disposed", LogSeverity.DEBUG);
+            SendLogMessage("Disposed", LogSeverity.Debug);
         }
 
         /// <summary>
@@ -386,7 +386,7 @@ namespace FenviRex.FSUIPC
                 msgView.Dispose();
                 cmdView.Dispose();
 
-                SendLogMessage("Closed VPilot memory-mapped files", LogSeverity.DEBUG);
+                SendLogMessage("Closed VPilot memory-mapped files", LogSeverity.Debug);
             }
             finally
             {
@@ -396,7 +396,7 @@ namespace FenviRex.FSUIPC
                 if (haveMutex)
                 {
                     _lockMM.ReleaseMutex();
-                    SendLogMessage("Released VPilot MM mutex", LogSeverity.DEBUG);
+                    SendLogMessage("Released VPilot MM mutex", LogSeverity.Debug);
                 }
             }
         }

@@ -474,7 +474,7 @@ namespace FenviRex {
                 // is not caught by this method.
                 fInfo.Type = (FlightType)Enum.Parse(typeof(FlightType), XMLTools.GetChild(fInfoElem, "type", FlightType.IFR.ToString()));
                 fInfo.Callsign = XMLTools.GetChild(fInfoElem, "callsign", string.Empty);
-                fInfo.CurrentPhase = (FlightPhase)short.Parse(XMLTools.GetChild(fInfoElem, "phase", ((short)FlightPhase.CruiseAtAltitude).ToString()));
+                fInfo.CurrentPhase = (FlightPhase)short.Parse(XMLTools.GetChild(fInfoElem, "phase", ((short)FlightPhase.Enroute).ToString()));
                 fInfo.EquipmentType = Main.config.GetEquipment(XMLTools.GetChild(fInfoElem, "equipment", string.Empty), false);
                 fInfo.CruiseAltitude = XMLTools.GetChild(fInfoElem, "altitude", "3000");
                 // A missing "va" element parses as 0, which is passed straight to GetVA.
@@ -549,7 +549,7 @@ namespace FenviRex {
                 fInfo.TimeAt4X = uint.Parse(XMLTools.GetChild(fInfoElem, "time4X", "0"));
 
                 // Complete
-                if(fInfo.CurrentPhase >= FlightPhase.Approach && fInfo.CurrentPhase <= FlightPhase.Complete) {
+                if(fInfo.CurrentPhase >= FlightPhase.Landed && fInfo.CurrentPhase <= FlightPhase.Complete) {
                     fInfo.FlightComplete = true;
                     fInfo.CurrentPhase = FlightPhase.Complete;
                     fInfo.InFlight = false;
@@ -606,7 +606,7 @@ namespace FenviRex {
                         posData.AngleOfAttack = double.Parse(XMLTools.GetChild(posElem, "aoa", "0.00"));
                         posData.GForce = double.Parse(XMLTools.GetChild(posElem, "g", "0.00"));
                         posData.CG = double.Parse(XMLTools.GetChild(posElem, "cg", "0.00"));
-                        posData.Phase = (FlightPhase)int.Parse(XMLTools.GetChild(posElem, "phase", ((int)FlightPhase.CruiseAtAltitude).ToString()));
+                        posData.Phase = (FlightPhase)int.Parse(XMLTools.GetChild(posElem, "phase", ((int)FlightPhase.Enroute).ToString()));
                         // A missing simrate defaults to 256.
                         posData.SimRate = short.Parse(XMLTools.GetChild(posElem, "simrate", "256"));
                         posData.Flaps = short.Parse(XMLTools.GetChild(posElem, "flaps", "0"));

@@ -64,17 +64,17 @@ namespace FenviRex
             }
 
             // Establish Lockheed-Martin Prepar3Dv4 status
-            if (!string.IsNullOrEmpty(this.P3Dv4Path) && _availableSims.Contains(SimVersion.P3D_V4))
+            if (!string.IsNullOrEmpty(this.P3Dv4Path) && _availableSims.Contains(SimVersion.P3Dx64))
             {
                 this.FSVersionCount++;
-                sim = SimVersion.P3D_V4;
+                sim = SimVersion.P3Dx64;
                 this.lblP3Dv4Path.Text = this.P3Dv4Path;
-                this.rbP3Dv4.Tag = new SimStatus(SimVersion.P3D_V4, true, true);
+                this.rbP3Dv4.Tag = new SimStatus(SimVersion.P3Dx64, true, true);
             }
             else
             {
                 // Lockheed-Martin Prepar3D has not been installed
-                if (_availableSims.Contains(SimVersion.P3D_V4))
+                if (_availableSims.Contains(SimVersion.P3Dx64))
                 {
                     this.lblP3Dv4.Text = "Lockheed-Martin Prepar3D/64 is not installed on your system.";
                 }
@@ -87,7 +87,7 @@ namespace FenviRex
                 this.rbP3Dv4.Enabled = false;
                 this.rbP3Dv4.Visible = false;
                 this.rbP3Dv4.TabStop = false;
-                this.rbP3Dv4.Tag = new SimStatus(SimVersion.P3D_V4, false, _availableSims.Contains(SimVersion.P3D_V4));
+                this.rbP3Dv4.Tag = new SimStatus(SimVersion.P3Dx64, false, _availableSims.Contains(SimVersion.P3Dx64));
             }
 
             // Establish Lockheed-Martin Prepar3D status

@@ -629,8 +629,8 @@ namespace FenviRex
                 if (fs != null)
                 {
                     SimVersion vcheck = fs.SimulatorVersion;
-                    bool isP3D = ((vcheck == SimVersion.P3D2) || (vcheck == SimVersion.P3D3) || (vcheck == SimVersion.P3D4));
-                    bool isX = ((vcheck == SimVersion.X_Plane10) || (vcheck == SimVersion.X_Plane11));
+                    bool isP3D = ((vcheck == SimVersion.P3D) || (vcheck == SimVersion.P3D) || (vcheck == SimVersion.P3Dx64));
+                    bool isX = ((vcheck == SimVersion.XP10) || (vcheck == SimVersion.XP11));
                     if ((vcheck == SimVersion.FS9) && !Main.config.NoTurboMode && (Main.config.SysInfo.TotalCores > 1))
                     {
                         Main.config.Updates = UpdateProfile.FS9Turbo;
@@ -806,7 +806,7 @@ namespace FenviRex
 
                     // Test to see if prior flight was left behind by XP or by a crash
                     bool hasUserDir = !String.IsNullOrEmpty (Main.config.FSFiles);
-                    bool newFormat = (fs != null) && ((fs.SimulatorVersion == SimVersion.P3D2) || (fs.SimulatorVersion == SimVersion.P3D3));
+                    bool newFormat = (fs != null) && ((fs.SimulatorVersion == SimVersion.P3D) || (fs.SimulatorVersion == SimVersion.P3D));
                     string flightFn = String.Format ("fenviRex Flight.{0}", newFormat ? "fxml" : "flt");
                     bool haveOldFlight = hasUserDir && File.Exists (Path.Combine (Main.config.FSFiles, flightFn));
                     if (hasUserDir)

@@ -336,7 +336,7 @@ namespace FenviRex
 			if (!Main.info.InFlight)
 				return false;
 			if (!Main.info.FlightComplete && !bError && 
-				Main.info.CurrentPhase != FlightPhase.DisableComms && 
+				Main.info.CurrentPhase != FlightPhase.Aborted && 
 				MessageBox.Show("You have not yet completed this flight!\n\nThe flight is considered complete when you have taken off,\nlanded, taxied to the gate and set the Parking Brake. You will\nnot be able to file a Flight Report until the flight has been\ncompleted and you are parked at the Gate.\n\nAre you sure you want to end the flight early?", "Abort Flight",
 								MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.No)
 				return false;
@@ -354,9 +354,9 @@ namespace FenviRex
 
 			// clear out the aircraft info and save the final position
 			Bridge bridge = Main.config.SimBridge;
-			if (Main.info.FlightComplete && Main.info.CurrentPhase != FlightPhase.DisableComms)
+			if (Main.info.FlightComplete && Main.info.CurrentPhase != FlightPhase.Aborted)
 			{
-				Main.info.CurrentPhase = FlightPhase.Ended;
+				Main.info.CurrentPhase = FlightPhase.Complete;
 				sbMain.Items[0].Text = String.Format("Status: Complete ({0} Positions)", Main.positions.Size);
 				Airport nearestAirport = Main.config.GetClosestAiport(Main.pos);
 				// The position is treated as a real gate location only when it is more than 15
@@ -401,9 +401,9 @@ namespace FenviRex
 					}
 				}
 				// do we need to disable the jetway?
-				bool bJetway = bridge.SimulatorVersion == SimVersion.MicrosoftFSX ||
-					bridge.SimulatorVersion == SimVersion.AgetiFS ||
-					bridge.SimulatorVersion == SimVersion.Lockheed;
+				bool bJetway = bridge.SimulatorVersion == SimVersion.FSX ||
+					bridge.SimulatorVersion == SimVersion.P3Dx64 ||
+					bridge.SimulatorVersion == SimVersion.P3D;
 				if (bJetway && !Main.config.NoJetwayControl)
 				{
 					IList<short> jetways = Main.acInfo.GetExits(ExitType.Jetway); 
@@ -428,11 +428,11 @@ namespace FenviRex
 				CruiseAltLocked = false;
 				if (bError)
 				{
-					Main.info.CurrentPhase = FlightPhase.Completed;
+					Main.info.CurrentPhase = FlightPhase.Recover;
 				}
 				else
 				{
-					Main.info.CurrentPhase = FlightPhase.DisableComms;
+					Main.info.CurrentPhase = FlightPhase.Aborted;
 					
 					if (Main.positions.HasData)
 					{
@@ -453,7 +453,7 @@ namespace FenviRex
 			{
 				// remove any saved flight data
 				DataPersist.DeleteSavedFlight(DataPersist.SavedFlightID, false);
-				if (Main.info.CurrentPhase == FlightPhase.Ended)
+				if (Main.info.CurrentPhase == FlightPhase.Complete)
 				{
 					ShowDebugMessage("Generating XML flight data", true);
 					DataPersist.PersistFlightData(true, null);
@@ -467,7 +467,7 @@ namespace FenviRex
 			}
 			SetButtonMenuStates();
 
-			if (Main.info.CurrentPhase == FlightPhase.Ended)
+			if (Main.info.CurrentPhase == FlightPhase.Complete)
 			{
 				cmdPIREP.Visible = true;
 				cmdStartStopFlight.Enabled = false;
@@ -713,7 +713,7 @@ namespace FenviRex
 				{
 					switch (ps.Type)
 					{
-					case PayloadType.Pax:
+					case PayloadType.Passenger:
 						paxWeight += ps.Weight;
 						break;
 					case PayloadType.Cargo:

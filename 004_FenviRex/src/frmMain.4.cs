@@ -341,14 +341,14 @@ namespace FenviRex {
                         break;
                     } else if (aryParts.Length < 2) {
                         throw new InvalidOperationException("No door number provided");
-                    } else if (!(enumPhase == FlightPhase.Idle || enumPhase == FlightPhase.Arrived || enumPhase == FlightPhase.Taxiing || enumPhase == FlightPhase.Boarding || enumPhase == FlightPhase.Pending)) {
+                    } else if (!(enumPhase == FlightPhase.Idle || enumPhase == FlightPhase.Arrived || enumPhase == FlightPhase.Taxiing || enumPhase == FlightPhase.PREFLT || enumPhase == FlightPhase.PREFLT)) {
                         throw new InvalidOperationException(string.Format("You cannot open/close aircraft doors when {0}", Main.info.PhaseName));
                     } else if (!sim.Connected) {
                         throw new InvalidOperationException(string.Format("Not connected to {0}", sim.SimulatorName));
                     }
                     short sdDoor = 0;
                     if (short.TryParse(aryParts[1], out sdDoor)) {
-                        IList<short> exits = sim.AircraftInformation.GetExits(ExitType.Any);
+                        IList<short> exits = sim.AircraftInformation.GetExits(ExitType.ALL);
                         if (!exits.Contains(sdDoor)) {
                             throw new InvalidOperationException(string.Format("Invalid exit number - {0}", sdDoor));
                         }
@@ -366,9 +366,9 @@ namespace FenviRex {
                 case "jetway":
                     if (sim == null) {
                         break;
-                    } else if (sim.SimulatorVersion != SimVersion.P3Dv2 && sim.SimulatorVersion != SimVersion.P3Dv3 && sim.SimulatorVersion != SimVersion.P3Dv4) {
+                    } else if (sim.SimulatorVersion != SimVersion.P3D && sim.SimulatorVersion != SimVersion.P3D && sim.SimulatorVersion != SimVersion.P3Dx64) {
                         throw new InvalidOperationException(string.Format("Jetways not supported on {0}", sim.SimulatorName));
-                    } else if (!(enumPhase == FlightPhase.Idle || enumPhase == FlightPhase.Arrived || enumPhase == FlightPhase.Taxiing || enumPhase == FlightPhase.Boarding || enumPhase == FlightPhase.Pending)) {
+                    } else if (!(enumPhase == FlightPhase.Idle || enumPhase == FlightPhase.Arrived || enumPhase == FlightPhase.Taxiing || enumPhase == FlightPhase.PREFLT || enumPhase == FlightPhase.PREFLT)) {
                         throw new InvalidOperationException(string.Format("You cannot move the jetway when {0}", Main.info.PhaseName));
                     } else if (Main.config.NoJetwayControl) {
                         throw new InvalidOperationException("Jetway controls disabled");

@@ -276,7 +276,7 @@ namespace FenviRex
             if (Main.pos.Paused || Main.pos.Slewing) return;
 
             // Generate a random failure under defined conditions
-            if (Main.info.CurrentPhase != FlightPhase.Cruise) return;
+            if (Main.info.CurrentPhase != FlightPhase.Enroute) return;
 
             // The failure configuration is cached on the first tick in cruise, while Force is read
             // live from Main.config every time.
@@ -680,7 +680,7 @@ namespace FenviRex
                     ShowMessage(string.Format("Aircraft Crash detected - {0} away", Format.Distance(dist)), MsgColors.ErrorColor);
                     bridge.Paused = true;
                     pauseStatus = true;
-                    if (dist < 15) Main.info.CurrentPhase = FlightPhase.PirepReady;
+                    if (dist < 15) Main.info.CurrentPhase = FlightPhase.Complete;
                     StopFlight(false);
                     return;
                 }
@@ -722,8 +722,8 @@ namespace FenviRex
                         // Saves are skipped on approach and final, and at low frame rates on the
                         // ground or in climb, because a save could cause a stutter. The timer is
                         // still reset, so the next try waits a full interval.
-                        bool notNeeded = phase == FlightPhase.Approach || phase == FlightPhase.Final;
-                        notNeeded |= currentPos.FrameRate < 15 && (phase == FlightPhase.Ground || phase == FlightPhase.Climb);
+                        bool notNeeded = phase == FlightPhase.Landed || phase == FlightPhase.Landed;
+                        notNeeded |= currentPos.FrameRate < 15 && (phase == FlightPhase.Taxiing || phase == FlightPhase.Takeoff);
 
                         if (turbo || notNeeded)
                         {

@@ -178,7 +178,7 @@ namespace FenviRex
             bool inFlight = Main.info.InFlight && !Main.info.FlightComplete;
             FlightInfoLocked = true;
             CruiseAltLocked = Main.info.FlightComplete;
-            ShowProgress = Main.info.CurrentPhase == FlightPhase.OnRoute;
+            ShowProgress = Main.info.CurrentPhase == FlightPhase.Enroute;
             if (inFlight)
                 StartUpdateLoop(false);
             tmrFlightTime.Enabled = inFlight;

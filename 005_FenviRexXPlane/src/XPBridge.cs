@@ -58,9 +58,9 @@ namespace FenviRex.XPlane
             {
                 switch (_simVersion)
                 {
-                    case SimVersion.Sim10: 
+                    case SimVersion.XP10: 
                         return "X-Plane 10";
-                    case SimVersion.Sim11:
+                    case SimVersion.XP11:
                         return "X-Plane 11";
                     default: 
                         return "X-Plane";
@@ -708,7 +708,7 @@ namespace FenviRex.XPlane
                 s.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, true);
                 s.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.Debug, true);
                 // This defaults to X-Plane 11 until a SimInfo packet sets the real version.
-                _simVersion = SimVersion.Sim11;
+                _simVersion = SimVersion.XP11;
             }                        
             catch (Exception e)
             {
@@ -870,7 +870,7 @@ namespace FenviRex.XPlane
                     Version xpVer = _platformInfo.VersionInfo;
                     Version plugVer = _platformInfo.PluginInfo;
 
-                    _simVersion = (xpVer.Major == 11) ? SimVersion.Sim11 : xpVer.Major == 10 ? SimVersion.Sim10 : SimVersion.Unknown;
+                    _simVersion = (xpVer.Major == 11) ? SimVersion.XP11 : xpVer.Major == 10 ? SimVersion.XP10 : SimVersion.Invalid;
 
                     // If we are running older software, disconnect
                     int minPlugVer = (_pluginType == PluginType.ACARS) ? MIN_ACARS_PLUGIN_VERSION : MIN_FENVIREX_PLUGIN_VERFSION; 
