@@ -8,7 +8,7 @@ namespace FenviRex {
     public interface Bridge {
         string Name { get; }
         string SimulatorName { get; }
-        SimVersion SimulatorVersion { get; }
+        SimVersion SimulatorVersion { get; set; }
         IList<SimVersion> Simulators { get; }
         SimPlatform SimPlatformInfo { get; }
         BridgeStatistics Statistics { get; }

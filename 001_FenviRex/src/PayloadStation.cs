@@ -10,6 +10,9 @@ namespace FenviRex {
             Weight = weight;
         }
 
+        public PayloadStation(PayloadStation ps) : this(ps.Name, ps.Type, ps.Maximum, ps.Weight) {
+        }
+
         public string Name { get; set; }
         public PayloadType Type { get; set; }
         public double Maximum { get; set; }

@@ -32,12 +32,23 @@ namespace FenviRex {
         public long Minimum { get; private set; }
         public long Maximum { get; private set; }
         public double Average => Count == 0 ? 0 : Total * 1.0 / Count;
+        public long Last { get; private set; }
+        public long Elapsed => _sw.Elapsed.Ticks;
+        public bool IsRunning => _sw.IsRunning;
+
+        /// <summary>
+        /// Converts ticks to milliseconds.
+        /// </summary>
+        public static double ToMillis(long ticks) => ticks / 10000.0;
 
         public void Start() {
             _sw.Restart();
         }
 
-        public void Stop() {
+        /// <summary>
+        /// Stops the timer, adds the run to the totals and returns its length in ticks.
+        /// </summary>
+        public long Stop() {
             _sw.Stop();
             long t = _sw.Elapsed.Ticks;
             lock (this) {
@@ -45,7 +56,9 @@ namespace FenviRex {
                 Maximum = System.Math.Max(Maximum, t);
                 Total += t;
                 Count++;
+                Last = t;
             }
+            return t;
         }
 
         public void Reset() {

@@ -7,9 +7,6 @@ using System.Threading;
 using System.Globalization;
 using System.Security.Principal;
 
-using FenviRex.NetTools;
-using FenviRex.Config;
-
 namespace FenviRex.FSUIPC
 {
    /// <summary>
@@ -1104,14 +1101,32 @@ namespace FenviRex.FSUIPC
                LDSResult status = _lds.Open();
                if (status == LDSResult.OK)
                {
-                  LDSData ld = _lds.ReadData();
-                  ai.MaxGrossWeight = ld.zfw;
-                  SendLogMessage("LDS767 SDK Connection active", LogSeverity.Info, null, false);
+                  try
+                  {
+                     LDSData ld = _lds.ReadData();
+                     ai.ZeroFuelWeight = ld.zfw;
+                     SendLogMessage("LDS767 SDK Connection active", LogSeverity.Info, null, false);
+                  }
+                  catch (LDSException e)
+                  {
+                     SendLogMessage(String.Format("Cannot read LDS767 SDK - {0}", e.Message), LogSeverity.Error, null, false);
+                     _lds.Close();
+                  }
                }
                else
                {
                   SendLogMessage(String.Format("Cannot connect to LDS767 - {0}", LDS.GetError(status)), LogSeverity.Error, null, false);
                }
+            }
+
+            // iFly 747 SDK
+            if (ai.SDK == AircraftSDK.IFly744 && !_iF744.Connected)
+            {
+               IFlyResult status = _iF744.Open(IFly.FindSimWindow());
+               if (status == IFlyResult.OK)
+                  SendLogMessage("iFly 747 SDK Connection active", LogSeverity.Info, null, false);
+               else
+                  SendLogMessage(String.Format("Cannot connect to iFly 747 SDK - {0}", IFly.GetError(status)), LogSeverity.Error, null, false);
             }
          } // ifNotRemote
 
@@ -1197,6 +1212,8 @@ namespace FenviRex.FSUIPC
          if (IsLikeFSX && !ai.HasCapability(SimCapabilities.GSX))
             ai.Capabilities |= SimCapabilities.OnGround;
 
+         if (!_vPilot.Connected)
+            _vPilot.Open();
          if (_vPilot.IsPluginRunning())
             ai.Capabilities |= SimCapabilities.VPilotControlled;
 
@@ -1316,13 +1333,15 @@ namespace FenviRex.FSUIPC
                int junk = 0;
 
                // Each key indexes TANK_OFFSETS directly, so Tank values must stay within 0 to 10.
-               // Tank.Unknown is skipped. The value is written to the level offset as a raw int.
+               // Tank.Unknown is skipped. The pounds are written as the tank level, where 128 × 65536
+               // is full, as the getter reads it; tanks the aircraft lacks are skipped.
                foreach (var ftMax in value.Keys)
                {
-                  if (ftMax == Tank.Unknown)
+                  FuelTank ft = _aircraftInfo.GetTank(ftMax);
+                  if (ftMax == Tank.Unknown || ft == null || ft.Maximum <= 0)
                      continue;
 
-                  int tmp = (int)value[ftMax];
+                  int tmp = (int)(Math.Min(1.0, value[ftMax] / ft.Maximum) * 128.0 * 65536.0);
                   _uipc.FSUIPC_Write(TANK_OFFSETS[(int)ftMax], tmp, ref junk, ref result);
                }
 
@@ -1811,6 +1830,8 @@ namespace FenviRex.FSUIPC
       }
 
       public SimVersion SimulatorVersion { get; set; }
+
+      public IList<SimVersion> Simulators { get; } = new List<SimVersion>() { SimVersion.FSX, SimVersion.P3D, SimVersion.P3Dx64, SimVersion.FS9, SimVersion.MSFS_20 };
 
       public SimPlatform SimPlatformInfo => _platformInfo;
 
@@ -3324,8 +3345,11 @@ namespace FenviRex.FSUIPC
             bool autoThrottle = false;
             bool autoFlight, afPressed, atOff;
 
-            // The Level-D 767 falls back to default autopilot reading when the LDS link is down.
+            // The Level-D 767 and iFly 747 fall back to default autopilot reading when their SDK
+            // link is down.
             if (sdk == AircraftSDK.LevelD767 && !_lds.Connected)
+               sdk = AircraftSDK.None;
+            if (sdk == AircraftSDK.IFly744 && !_iF744.Connected)
                sdk = AircraftSDK.None;
 
             switch (sdk)
@@ -4163,6 +4187,16 @@ namespace FenviRex.FSUIPC
 
             SendLogMessage(String.Format("NAV2 radio set to {0}", szFreq), LogSeverity.Info, null, false);
          }
+      }
+
+      public void SetNAV1(double freq, short hdg)
+      {
+         SetNAV1(freq.ToString("0.00", CultureInfo.InvariantCulture), hdg);
+      }
+
+      public void SetNAV2(double freq, short hdg)
+      {
+         SetNAV2(freq.ToString("0.00", CultureInfo.InvariantCulture), hdg);
       }
 
       public void SetCOM1(string szFreq)

@@ -14,6 +14,8 @@ namespace FenviRex.FSUIPC {
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		public static extern System.IntPtr SendMessage(IntPtr hWnd, int msg, int wParam, IntPtr lParam);
 		[DllImport("User32.dll", SetLastError = true)] public static extern int SendMessage(IntPtr hWnd, int Msg, int wParam, ref COPYDATASTRUCT lParam);
+		[DllImport("user32.dll", CharSet = CharSet.Unicode)]
+		private static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
 		#endregion
 
 		#region Local Constants
@@ -65,6 +67,13 @@ namespace FenviRex.FSUIPC {
 
 		public uint CommandMessageID {
 			get { return _msgID.ToUInt32(); }
+		}
+
+		/// <summary>
+		/// The simulator's main window (class FS98MAIN), which takes the commands; 0 when none.
+		/// </summary>
+		internal static int FindSimWindow() {
+			return FindWindow("FS98MAIN", null).ToInt32();
 		}
 
 		/// <summary>

@@ -4,6 +4,7 @@ namespace FenviRex.FSUIPC
 {
     #region Messages
 
+#if VPILOT_MODELS_MESSAGE
     /// <summary>
     /// Structure of plugin message header read from local plugin
     /// </summary>
@@ -26,6 +27,7 @@ namespace FenviRex.FSUIPC
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 500)]
         public string Message;
     }
+#endif
 
     #endregion
 
@@ -49,7 +51,9 @@ namespace FenviRex.FSUIPC
         ToggleWingLights = 7,
         ToggleRunwayTurnoffLights = 8,
         TogglePapiLights = 9,
-        ToggleCockpitLights = 10
+        ToggleCockpitLights = 10,
+        EnableModeC = 11,
+        DisableModeC = 12
     }
 
     #endregion
@@ -102,6 +106,11 @@ namespace FenviRex.FSUIPC
         /// NGX / 777 have this data as part of their general struct and the flag is not used
         /// </summary>
         public bool HasFmgcData;
+
+        /// <summary>
+        /// ID of the newest message the plugin has put in the message file
+        /// </summary>
+        public uint LastMessageID;
     }
 
 #pragma warning restore
