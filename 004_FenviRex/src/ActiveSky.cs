@@ -67,7 +67,7 @@ namespace FenviRex
                                 // no METAR is added.
                                 if (y > x)
                                 {
-                                    var wfMetar = new WeatherInfo(Main.config.GetAirport(code), WeatherDataType.Metar) {Source = "ActiveSky"};
+                                    var wfMetar = new WeatherInfo(Main.config.GetAirport(code), WeatherDataType.METAR) {Source = "ActiveSky"};
                                     wfMetar.Data = weatherLine.Substring(x + 2, y - (x + 2));
                                     results.Add(wfMetar);
                                 }
@@ -79,7 +79,7 @@ namespace FenviRex
                                 y = weatherLine.IndexOf("::", x + 2);
                                 if (y > x)
                                 {
-                                    var wfTaf = new WeatherInfo(Main.config.GetAirport(code), WeatherDataType.TerminalForecast) {Source = "ActiveSky"};
+                                    var wfTaf = new WeatherInfo(Main.config.GetAirport(code), WeatherDataType.TAF) {Source = "ActiveSky"};
                                     wfTaf.Data = weatherLine.Substring(x + 2, y - (x + 2));
                                     results.Add(wfTaf);
                                 }    

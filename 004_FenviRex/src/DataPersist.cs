@@ -428,7 +428,7 @@ namespace FenviRex {
                 // the save.
                 var created = DateTime.UtcNow;
                 DateTime.TryParse(XMLTools.GetAttr(flightElem, "created", ""), Parse.CI.DateTimeFormat,
-                    DateTimeStyles.AssumeUniversal, out created);
+                    DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out created);
                 var days = DateTime.UtcNow - created;
                 // For example, a save created 100 hours ago is rejected because 100 is more than
                 // 96. Fractional hours count, so 96.5 hours is rejected too.
@@ -480,7 +480,7 @@ namespace FenviRex {
                 // A missing "va" element parses as 0, which is passed straight to GetVA.
                 fInfo.VA = Main.config.GetVA(int.Parse(XMLTools.GetChild(fInfoElem, "va", "0")));
                 fInfo.PauseTimer = PauseTimer.Parse(XMLTools.GetChild(fInfoElem, "pauseTimer", string.Empty));
-                fInfo.Network = NetworkParser.Parse(XMLTools.GetChild(fInfoElem, "network", Network.Offline.ToString()));
+                fInfo.Network = NetworkParser.Parse(XMLTools.GetChild(fInfoElem, "network", OnlineNetwork.Offline.ToString()));
                 fInfo.AirportD = Main.config.GetAirport(XMLTools.GetChild(fInfoElem, "airportD", string.Empty));
                 fInfo.AirportA = Main.config.GetAirport(XMLTools.GetChild(fInfoElem, "airportA", string.Empty));
                 // A missing "airportL" passes an empty string to GetAirport. AirportL is allowed

@@ -28,6 +28,13 @@ namespace FenviRex
 				get { return "pln"; }
 			}
 
+			/// <summary>
+			/// The INI form of the .pln format is FS2004's; FSX and later read the XML form.
+			/// </summary>
+			public System.Collections.Generic.ICollection<SimVersion> Simulators {
+				get { return new[] { SimVersion.FS9 }; }
+			}
+
 
 		/// <summary>
 		/// Builds FS9 degree and decimal-minute text, for example N40* 38.38', W73* 46.73',

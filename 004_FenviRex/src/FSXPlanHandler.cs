@@ -31,6 +31,13 @@ namespace FenviRex
 				get { return "pln"; }
 			}
 
+			/// <summary>
+			/// The XML form of the .pln format, used from FSX on.
+			/// </summary>
+			public ICollection<SimVersion> Simulators {
+				get { return new[] { SimVersion.FSX, SimVersion.P3D, SimVersion.P3Dx64, SimVersion.MSFS_20 }; }
+			}
+
 		/// <summary>
 		/// Builds FSX degree, minute and second text, for example N40° 38' 23.00",W73° 46'
 		/// 44.00",+000013.00.

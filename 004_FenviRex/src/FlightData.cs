@@ -194,9 +194,9 @@ namespace FenviRex
         public VirtualAirline VA { get; set; }
 
         /// <summary>
-        /// Defaults to FLIGHTSIM, which IsOnline treats as offline.
+        /// Defaults to None, which IsOnline treats as offline.
         /// </summary>
-        public OnlineNetwork Network { get; set; } = OnlineNetwork.FLIGHTSIM;
+        public OnlineNetwork Network { get; set; } = OnlineNetwork.None;
 
         public AlternateAirportHelper Alternate { get; set; }
 
@@ -296,8 +296,8 @@ namespace FenviRex
             get
             {
                 bool offline =
-                    Network == OnlineNetwork.FLIGHTSIM ||
-                    Network == OnlineNetwork.OFFLINE;
+                    Network == OnlineNetwork.None ||
+                    Network == OnlineNetwork.Offline;
 
                 return !offline;
             }

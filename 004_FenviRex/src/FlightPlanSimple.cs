@@ -29,6 +29,13 @@ namespace FenviRex
         }
 
         /// <summary>
+        /// Squawkbox 3 runs in FS2004, Squawkbox 4 in FSX and Prepar3D.
+        /// </summary>
+        public System.Collections.Generic.ICollection<SimVersion> Simulators {
+            get { return new[] { SimVersion.FS9, SimVersion.FSX, SimVersion.P3D, SimVersion.P3Dx64 }; }
+        }
+
+        /// <summary>
         /// Opens a file, if it is of the proper format.
         /// </summary>
         /// <returns></returns>
@@ -92,6 +99,10 @@ namespace FenviRex
         /// </summary>
         public string Extension {
             get { return "fms"; }
+        }
+
+        public System.Collections.Generic.ICollection<SimVersion> Simulators {
+            get { return new[] { SimVersion.XP10, SimVersion.XP11 }; }
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace FenviRex {
 
         IDictionary<string, string> fieldMap = new Dictionary<string, string>();
         // Split data after "fenviRex!!"
-        foreach (string field in plainString.Substring(8).Split(','))
+        foreach (string field in plainString.Substring(10).Split(','))
         {
           // The trailing "sig" entry also lands in the map. When a name repeats, its last value
           // wins.

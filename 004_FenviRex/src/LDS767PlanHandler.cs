@@ -17,6 +17,14 @@ namespace FenviRex
             get { return "rte"; }
         }
 
+        /// <summary>
+        /// The Level-D 767 flies in FS2004, FSX and Prepar3D.
+        /// </summary>
+        public System.Collections.Generic.ICollection<SimVersion> Simulators
+        {
+            get { return new[] { SimVersion.FS9, SimVersion.FSX, SimVersion.P3D, SimVersion.P3Dx64 }; }
+        }
+
         public FlightPlan Open()
         {
             // Only files whose extension matches "rte" in any case are read; any other file
@@ -63,6 +71,8 @@ namespace FenviRex
                             {
                                 n.Frequency = elems[6];
                             }
+
+                            fp.AddWaypoint(n);
                         }
                     }
 

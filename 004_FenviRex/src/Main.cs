@@ -16,6 +16,7 @@ namespace FenviRex {
     public static readonly Color ErrorColor = Color.Red;
     public static readonly Color WarnColor = Color.OrangeRed;
     public static readonly Color SysMsgColor = Color.Blue;
+    public static readonly Color OKColor = Color.DarkGreen;
   }
 
   public static class Main {
@@ -130,6 +131,34 @@ namespace FenviRex {
     public static void LogTaskError(Task t) {
       // Reports the task's first inner exception when there is one, else the aggregate.
       LogError(new Error(t.Exception.InnerException ?? t.Exception), true, true);
+    }
+
+    public static void LogError(Error e) {
+      LogError(e, true);
+    }
+
+    /// <summary>
+    /// Replaces the aircraft, airport and virtual airline lists that are not null, and saves them.
+    /// </summary>
+    public static void SetConfiguration(ICollection<Aircraft> aircraft, ICollection<Airport> airports, ICollection<VirtualAirline> vas) {
+      if (aircraft != null) {
+        config.ClearEquipment();
+        foreach (Aircraft ac in aircraft)
+          config.AddEquipment(ac);
+        config.SaveEquipment();
+      }
+      if (airports != null) {
+        config.ClearAirports();
+        foreach (Airport apt in airports)
+          config.AddAirport(apt);
+        config.SaveAirports();
+      }
+      if (vas != null) {
+        config.ClearVirtualAirlines();
+        foreach (VirtualAirline va in vas)
+          config.Add(va);
+        config.SaveVirtualAirlines();
+      }
     }
 
     public static void LogError(Error e, bool showInConsole, bool showStackTrace = false, bool attachLog = false) {

@@ -17,6 +17,14 @@ namespace FenviRex
             get { return "vfp"; }
         }
 
+        /// <summary>
+        /// vPilot connects FSX, Prepar3D and MSFS to VATSIM.
+        /// </summary>
+        public System.Collections.Generic.ICollection<SimVersion> Simulators
+        {
+            get { return new[] { SimVersion.FSX, SimVersion.P3D, SimVersion.P3Dx64, SimVersion.MSFS_20 }; }
+        }
+
         public FlightPlan Open()
         {
             // Any extension other than "vfp" returns null so the next reader in the list can be

@@ -8,7 +8,7 @@ namespace FenviRex
 {
     public partial class frmFSVersion : Form
     {
-        public SimVersion Simulator { get; private set; }
+        public SimVersion Simulator { get; private set; } = SimVersion.Invalid;
         public ushort FSVersionCount { get; private set; }
 
         // List of Simulator Profiles my Bridges can support
@@ -239,6 +239,8 @@ namespace FenviRex
             {
                 this.Simulator = sim;
             }
+            // Nothing installed here: offer every simulator a loaded Bridge supports, as for a remote simulator
+            else this.chkRemoteSim.Checked = true;
         }
 
         /// <summary>Retrieves the path where X-Plane 10 is installed.</summary>
@@ -474,7 +476,7 @@ namespace FenviRex
         /// </summary>
         private void frmFSVersion_FormClosing(object sender, FormClosingEventArgs e)
         {
-            if (this.Simulator == SimVersion.Invalid)
+            if (this.Simulator == SimVersion.Invalid && _availableSims.Count > 0)
             {
                 MessageBox.Show("Please select a Simulator.", "No Simulator Selected",
                     MessageBoxButtons.OK, MessageBoxIcon.Stop);

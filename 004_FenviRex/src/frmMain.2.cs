@@ -31,7 +31,7 @@ namespace FenviRex
 
             // OK, now that we're sure we'll start up, show our UI
             Forms.Position.Load (this, true);
-            DPI.Adjust (rtfText, Scale.Double, true);
+            DPI.Adjust (rtfText, FenviRex.Scale.Double, true);
             rtfText.MaximumLines = Main.config.ChatBufferSize;
 
             try
@@ -147,7 +147,7 @@ namespace FenviRex
                     {
                         IPProbe probe = new IPProbe (addr);
                         probe.Probe (7500);
-                        if (probe.Result == IPStatus.OK)
+                        if (probe.Result == System.Net.NetworkInformation.IPStatus.Success)
                         {
                             v4OK = true;
                         }
@@ -216,7 +216,7 @@ namespace FenviRex
                 }
 
                 // For developers (or in a beta), check key expiry
-                if (!keyInvalid && (Main.config.Key.HasRole ("Developer") || (Main.Beta != BetaAccess.None)))
+                if (!keyInvalid && (Main.config.Key.HasRole ("Developer") || (Main.Beta != 0)))
                 {
                     if ((Main.config.Key.KeyExpiry - DateTime.UtcNow).TotalHours < 24)
                     {
@@ -723,7 +723,7 @@ namespace FenviRex
                         }
                         Main.config.SaveAirports ();
                         Main.config.SaveEquipment ();
-                        hasData = false;
+                        hasData = true;
                     }
                 }
 
@@ -894,7 +894,7 @@ namespace FenviRex
             }
             finally
             {
-                host?.Dispose ();
+                (host as IDisposable)?.Dispose ();
             }
         }
     }

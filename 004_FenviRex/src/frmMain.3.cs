@@ -231,7 +231,7 @@ namespace FenviRex
 				string dataXml = DataPersist.PersistFlightData(true, null);
 
 				// if the network is not available, keep the flight data for later submission
-				if (Main.config.NetworkValidated == NetworkStatus.Unavailable)
+				if (Main.config.NetworkValidated == NetworkStatus.NoConnection)
 				{
 					ShowMessage("Networking temporarily disabled, saving flight data", MsgColors.WarnColor, true);
 					ResetFlightInfo(false);
@@ -271,10 +271,10 @@ namespace FenviRex
 					DataPersist.DeleteSavedFlight(DataPersist.SavedFlightID, true);
 
 					// reset the flight info
+					Main.info.PIREPFiled = true;
 					this.Invoke((MethodInvoker)(() => {
 						ResetFlightInfo(false);
 					}));
-					Main.info.PIREPFiled = true;
 
 					// notify user
 					Main.config.SimBridge.ShowMessage("Flight data successfully sent", true, 15);
@@ -475,7 +475,7 @@ namespace FenviRex
 				cmdPIREP.Text = "Submit Data";
 
 				// prompt to see if we want to submit the flight
-				if (Main.config.NetworkValidated == NetworkStatus.Unavailable)
+				if (Main.config.NetworkValidated == NetworkStatus.NoConnection)
 				{
 					if (MessageBox.Show("Do you wish to save the Flight Log for later submission?", "Save Flight Report", 
 												MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.Yes)
@@ -656,7 +656,7 @@ namespace FenviRex
 			}
 
 			// Validate network to see if we last landed somewhere else
-			if (Main.config.NetworkValidated != NetworkStatus.Unavailable && Main.config.LastAirportWarning)
+			if (Main.config.NetworkValidated != NetworkStatus.NoConnection && Main.config.LastAirportWarning)
 			{
 				bool bCancel = false;
 				Airport apLast = RequestSender.RequestLastAirport();
@@ -837,7 +837,7 @@ namespace FenviRex
 			FlightInfoLocked = true;
 			cmdPIREP.Visible = true;
 			cmdPIREP.Enabled = false;
-			mnuProgress.Enabled = true;
+			ShowProgress = true;
 		}
 
 		public void ProcessUserInput(string msg)

@@ -8,7 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 using System.Windows.Forms;
-using FenviRex.Utility;
 using System.Net.NetworkInformation;
 
 namespace FenviRex {
@@ -28,7 +27,7 @@ namespace FenviRex {
             string[] aryParts = szInput.Substring(1).Split(new char[] { ' ' }, 2);
             // Only szCmd is lowercased; aryParts[0] keeps the case as typed.
             string szCmd = aryParts[0].ToLower();
-            ISimBridge sim = Main.config.SimBridge;
+            Bridge sim = Main.config.SimBridge;
             FlightPhase enumPhase = Main.info.CurrentPhase;
             switch (szCmd) {
                 case "ping":
@@ -39,7 +38,7 @@ namespace FenviRex {
                             // Each resolved address gets its own task, and the continuation is
                             // attached before Start. Probes run in parallel, so their message
                             // pairs can interleave.
-                            Task<IPStatus> pngTask = new Task<IPStatus>(() => { return png.ProbeAddress(3); });
+                            Task<IPStatus> pngTask = new Task<IPStatus>(() => { return png.Probe(3000); });
                             pngTask.ContinueWith(t => {
                                 if (t.Exception != null) {
                                     // A faulted Task wraps the thrown exception in an
@@ -48,7 +47,7 @@ namespace FenviRex {
                                     ShowMessage(t.Exception.InnerException.Message, MsgColors.ErrorColor, true);
                                 } else {
                                     ShowMessage(string.Format("Pinging {0} [{1}]...", Main.config.HTTPServer, ip), MsgColors.TextColor, true);
-                                    ShowMessage(string.Format("{0}: bytes={1} time{2}ms TTL={3}", png.Status == IPStatus.TimedOut ? "TIMEOUT" : "REPLY", png.Length, png.Delay >= 1 ? " " + png.Delay : string.Empty, 250 - png.Delay), t.Result == IPStatus.Success ? MsgColors.OKColor : MsgColors.TextColor, false);
+                                    ShowMessage(string.Format("{0}: bytes={1} time{2}ms TTL={3}", png.Result == IPStatus.TimedOut ? "TIMEOUT" : "REPLY", 128, png.Latency >= 1 ? " " + png.Latency : string.Empty, 250 - png.Latency), t.Result == IPStatus.Success ? MsgColors.OKColor : MsgColors.TextColor, false);
                                 }
                             });
                             pngTask.Start();
@@ -65,16 +64,16 @@ namespace FenviRex {
                     });
                     auTask.ContinueWith(t => {
                         if (t.Exception != null) {
-                            Main.frmMain.ShowMessage(t.Exception.InnerException.Message, MsgColors.ErrorColor, true);
+                            Forms.Main.ShowMessage(t.Exception.InnerException.Message, MsgColors.ErrorColor, true);
                         } else {
                             // GetValueOrDefault(-1) shows -1 for a list that came back null
                             // instead of failing on it.
-                            Main.frmMain.ShowMessage(string.Format("Update Responce {0} aircraft, {1} airports", (t.Result.Item1?.Count).GetValueOrDefault(-1), (t.Result.Item2?.Count).GetValueOrDefault(-1)), t.Result.Item1 != null && t.Result.Item2 != null ? MsgColors.OKColor : MsgColors.TextColor, true);
+                            Forms.Main.ShowMessage(string.Format("Update Responce {0} aircraft, {1} airports", (t.Result.Item1?.Count).GetValueOrDefault(-1), (t.Result.Item2?.Count).GetValueOrDefault(-1)), t.Result.Item1 != null && t.Result.Item2 != null ? MsgColors.OKColor : MsgColors.TextColor, true);
                             if (t.Result.Item1 != null && t.Result.Item2 != null) {
                                 // The configuration is replaced only when both aircraft and
                                 // airport lists arrived.
                                 Main.SetConfiguration(t.Result.Item1, t.Result.Item2, null);
-                                Main.frmMain.UpdateAirportFilter(true);
+                                Forms.Main.UpdateAirportFilter(true);
                             }
                         }
                     });
@@ -85,11 +84,11 @@ namespace FenviRex {
                     });
                     auVATask.ContinueWith(t => {
                         if (t.Exception == null) {
-                            Main.frmMain.ShowMessage(string.Format("Update Responce {0} Virtual Airlines", (t.Result?.Count).GetValueOrDefault(-1)), t.Result != null ? MsgColors.OKColor : MsgColors.TextColor, true);
+                            Forms.Main.ShowMessage(string.Format("Update Responce {0} Virtual Airlines", (t.Result?.Count).GetValueOrDefault(-1)), t.Result != null ? MsgColors.OKColor : MsgColors.TextColor, true);
                             if (t.Result != null) {
                                 Main.SetConfiguration(null, null, t.Result);
-                                Main.frmMain.UpdateFlightInfo();
-                                Main.frmMain.UpdateVirtualAirline(true);
+                                Forms.Main.Invoke((MethodInvoker)Forms.Main.UpdateFlightInfo);
+                                Forms.Main.UpdateVirtualAirline(true);
                             }
                         }
                     });
@@ -107,9 +106,9 @@ namespace FenviRex {
                     });
                     nkTask.ContinueWith(t => {
                         if (t.Exception != null) {
-                            Main.frmMain.ShowMessage(t.Exception.InnerException.Message, MsgColors.ErrorColor);
+                            Forms.Main.ShowMessage(t.Exception.InnerException.Message, MsgColors.ErrorColor);
                         } else {
-                            Main.frmMain.ShowMessage(string.Format("New fenviRex Client Key Request {0}", t.Result != null ? "OK!" : "Fail."), t.Result != null ? MsgColors.OKColor : MsgColors.ErrorColor, true);
+                            Forms.Main.ShowMessage(string.Format("New fenviRex Client Key Request {0}", t.Result != null ? "OK!" : "Fail."), t.Result != null ? MsgColors.OKColor : MsgColors.ErrorColor, true);
                             if (t.Result != null) {
                                 // The key is stored only when the server returned one.
                                 Configuration.SaveUserKey(t.Result);
@@ -171,12 +170,12 @@ namespace FenviRex {
                 case "divert":
                     // "alt" picks alternates around the destination, and "divert" picks them
                     // around the current simulator position.
-                    bool blnDivert = "divert".Equals(aryParts[0]);
+                    bool blnDivert = "divert".Equals(szCmd);
                     if (!blnDivert && Main.info.AirportA == null) {
                         throw new InvalidOperationException("No destination Airport selected");
                     }
                     AlternateAirportHelper alt = new AlternateAirportHelper();
-                    GeoLocation refLoc = !blnDivert ? Main.info.AirportA : sim.CurrentPosition;
+                    GeoLocation refLoc = !blnDivert ? (GeoLocation)Main.info.AirportA : sim.CurrentPosition;
                     // Asks for up to 5 candidates; the first becomes the alternate and all of them
                     // fill the combo.
                     IList<Airport> lst = alt.Calculate(refLoc, 5);
@@ -254,9 +253,9 @@ namespace FenviRex {
                             if (blnNAV1) {
                                 // Frequency is divided by 1000.0 before tuning, e.g. 110300
                                 // becomes 110.3.
-                                sim.SetNAV1(t.Result.Frequency / 1000.0, hdg);
+                                sim.SetNAV1(double.Parse(t.Result.Frequency, CultureInfo.InvariantCulture) / 1000.0, hdg);
                             } else {
-                                sim.SetNAV2(t.Result.Frequency / 1000.0, hdg);
+                                sim.SetNAV2(double.Parse(t.Result.Frequency, CultureInfo.InvariantCulture) / 1000.0, hdg);
                             }
                         }
                     }, TaskContinuationOptions.OnlyOnRanToCompletion).ContinueWith(Main.LogTaskError, TaskContinuationOptions.OnlyOnFaulted);
@@ -294,7 +293,7 @@ namespace FenviRex {
                         Interact.ILSLog.Info(t.Result.ToString());
                         ShowMessage(t.Result.ToString(), MsgColors.TextColor, true);
                         // The runway command always tunes NAV1, using the ILS heading as true.
-                        sim.SetNAV1(t.Result.Frequency / 1000.0, (short)t.Result.Heading.AsTrue);
+                        sim.SetNAV1(double.Parse(t.Result.Frequency, CultureInfo.InvariantCulture) / 1000.0, (short)t.Result.Heading);
                     }, TaskContinuationOptions.OnlyOnRanToCompletion).ContinueWith(Main.LogTaskError, TaskContinuationOptions.OnlyOnFaulted);
                     runTask.Start();
                     break;
@@ -428,7 +427,7 @@ namespace FenviRex {
                     // gives 0.5 h, which is 1800 s.
                     int intTimeOffset = dblDist < 20d ? 0 : (int)((dblDist / (Main.pos?.Groundspeed ?? 350)) * 3600);
                     Task<ICollection<string>> arTask = new Task<ICollection<string>>(() => {
-                        return ActiveSky.GetActiveRunways(apt2, intTimeOffset, true);
+                        return ActiveSky.GetRunways(apt2.ICAO, intTimeOffset);
                     });
                     arTask.ContinueWith(t => {
                         if (t.Exception != null) {
@@ -439,7 +438,7 @@ namespace FenviRex {
                             sbM.Append(enumCurPhase <= FlightPhase.Enroute ? "Departure" : enumCurPhase <= FlightPhase.Arrived ? string.Empty : "Destination");
                             sbM.Append(" Runways");
                             string szMessage = string.Format("{0} <{1}> {2}", t.Exception.InnerException.Message, apt2.ICAO, sbM.ToString());
-                            Main.frmMain.ShowMessage(szMessage, MsgColors.ErrorColor, true);
+                            Forms.Main.ShowMessage(szMessage, MsgColors.ErrorColor, true);
                         } else {
                             if (t.Result != null) {
                                 foreach (string eRunway in t.Result) {
@@ -448,7 +447,7 @@ namespace FenviRex {
                                         // Each runway line is parsed into a TextRecord; lines that
                                         // fail to parse are skipped.
                                         string sz = string.Format("{0}/{1} Runway {2}, Departure {3}, Arrival {4}, Flow {5}, {6}", rwy["ICAO"], rwy["Airport"], rwy["Runway"], rwy["Departure"] == "1" ? "Yes" : "No", rwy["Arrival"] == "1" ? "Yes" : "No", rwy["Flow"], rwy["HasILS"] == "1" ? string.Format("ILS {0} ({1})", rwy["IlsIdent"], rwy["IlsFreq"]) : string.Empty);
-                                        Main.frmMain.ShowMessage(sz, MsgColors.TextColor, true);
+                                        Forms.Main.ShowMessage(sz, MsgColors.TextColor, true);
                                     }
                                 }
                             }
@@ -492,7 +491,7 @@ namespace FenviRex {
                         codes.Add(a.ICAO);
                     }
                     // load weather from AS first
-                    if (ActiveSky.SnapshotValid != ActiveSkyVersion.NotInstalled) {
+                    if (ActiveSky.SnapshotValid != ActiveSkyVersion.None) {
                         // If ActiveSky returns any records, they are shown and the method returns.
                         // The remote weather request is made only when ActiveSky returns nothing
                         // or is not installed.
@@ -507,7 +506,7 @@ namespace FenviRex {
                         }
                     }
                     Task<ICollection<WeatherInfo>> wxTask = new Task<ICollection<WeatherInfo>>(() => {
-                        return RequestSender.RequestWeather(codes);
+                        return RequestSender.RequestWX(codes);
                     });
                     wxTask.ContinueWith(Main.LogTaskError, TaskContinuationOptions.OnlyOnFaulted);
                     wxTask.ContinueWith(t => {
@@ -523,7 +522,7 @@ namespace FenviRex {
                     break;
                 case "help":
                     // Help lists only the commands that apply in the current state.
-                    if (Main.config.NetworkValidated != NetworkValidation.NotValidated && !Main.info.InFlight) {
+                    if (Main.config.NetworkValidated != NetworkStatus.NoConnection && !Main.info.InFlight) {
                         ShowMessage(".update - Update Aircraft / Virtual Airline choices", MsgColors.TextColor, true);
                         ShowMessage(".wx [airport] - Requests weather data", MsgColors.TextColor, true);
                         ShowMessage(".newkey - Requests new fenviRex Client Key", MsgColors.TextColor, true);

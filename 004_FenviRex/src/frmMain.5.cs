@@ -314,6 +314,7 @@ namespace FenviRex
             {
                 return;
             }
+            if (failures.Count == 0) return;
 
             int selectedFail = rnd.Next(failures.Count);
 
@@ -760,7 +761,7 @@ namespace FenviRex
                 }
 
                 int sinceMapUpdate = _updTimes.GetInterval(UpdateEvent.MapUpdate);
-                if (!pauseStat && sinceMapUpdate > 15 && Main.config.NetworkValidated != NetworkResult.Invalid) {
+                if (!pauseStat && sinceMapUpdate > 15 && Main.config.NetworkValidated != NetworkStatus.NoConnection) {
                     _updTimes.Update(UpdateEvent.MapUpdate);
 
                     // The XML is built on this thread, and only the network send runs on the

@@ -6,7 +6,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
-using com.peldavel.xplanelib.log;
 
 namespace FenviRex
 {
@@ -234,7 +233,7 @@ namespace FenviRex
             rdoIFR.Checked = (Main.info.Type == FlightType.IFR);
             rdoVFR.Checked = (Main.info.Type == FlightType.VFR);
 
-            cboNetwork.Text = (Main.info.Network == OnlineNetwork.NotAssigned ? "-" : Main.info.Network.ToString());
+            cboNetwork.Text = (Main.info.Network == OnlineNetwork.None ? "-" : Main.info.Network.ToString());
 
             // The INTERNAL tag marks selection changes made from code, so change handlers can tell
             // them apart from user edits.
@@ -411,7 +410,7 @@ namespace FenviRex
             // Minutes of fuel left are fuel times 60 over hourly fuel flow, so 6000 fuel at 3000
             // per hour gives 120 minutes. The distance to exhaustion is then groundspeed times
             // those minutes over 60.
-            int tf = (int)((Main.pos.Fuel * 60) / Main.pos.FuelFlow);
+            int tf = (int)((Main.pos.Fuel * 60) / Math.Max(1u, Main.pos.FuelFlow));
             int df = (gs * tf) / 60;
             lblProgExhaustDistance.Text = Format.Distance(df);
             lblProgExhaustTime.Text = (tf / 60).ToString() + ":" + ((tf % 60).ToString("00"));

@@ -153,9 +153,8 @@ namespace FenviRex
 
 		public void UpdateLoop(CancellationToken ct) {
 			Bridge bridge = Main.config.SimBridge;
-			Position lastPos = Main.pos;
+			PositionData lastPos = Main.pos;
 			TaskTimer lockedSW = TaskTimer.Register("fenviRex", "UpdateBlocked");
-			bool suppressErrors = false;
 
 			while (true) {
 				AircraftInfo info = bridge.AircraftInformation;
@@ -168,7 +167,7 @@ namespace FenviRex
 
 				ct.ThrowIfCancellationRequested();
 
-				Position pos;
+				PositionData pos;
 				// A 25 ms wait keeps the loop from stalling behind other holders of the lock;
 				// lockedSW measures how long it was shut out.
 				if (Monitor.TryEnter(fdrLock, 25)) {
@@ -232,7 +231,7 @@ namespace FenviRex
                         Main.pos = pos;
 
 						if (pos != null)
-							this.Invoke(new System.Windows.Forms.MethodInvoker(this.UpdateDisplay));
+							this.BeginInvoke(new System.Windows.Forms.MethodInvoker(this.UpdateDisplay));
 						
 					} finally {
 						Monitor.Exit(fdrLock);

@@ -27,8 +27,6 @@ namespace FenviRex {
         /// </summary>
         private delegate void ShowMessageCallback(string msg, Color c, bool writeToLog);
 
-        private delegate void ShowTabCallback(TabPages p, bool show);
-
         /// <summary>
         /// Values are fixed at 0 and 1.
         /// </summary>

@@ -26,7 +26,7 @@ namespace FenviRex
         /// <summary>
         /// Failure settings read by the failure timer and the Failures menu items.
         /// </summary>
-        private Failures fCfg = new Failures();
+        private Failures fCfg;
         private int failureCount = 0;
         /// <summary>
         /// Last known pause state, kept so that changes can be detected between ticks.
