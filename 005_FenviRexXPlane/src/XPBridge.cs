@@ -74,6 +74,11 @@ namespace FenviRex.XPlane
             set { _simVersion = value; }
         }
 
+        public IList<SimVersion> Simulators
+        {
+            get { return new List<SimVersion> { SimVersion.XP11 }; }
+        }
+
         public SimPlatform SimPlatformInfo
         {
             get { return _platformInfo; }
@@ -252,7 +257,7 @@ namespace FenviRex.XPlane
             try
             {
                 string[] parts = freq.Split('.');
-                ushort fractional = ushort.Parse(parts[1]);
+                ushort fractional = ushort.Parse(parts[1].Length > 2 ? parts[1].Substring(0, 2) : parts[1]);
 
                 // Ensure fractional part is always in hundredths of a MHz
                 if(parts[1].Length == 1)
@@ -273,7 +278,7 @@ namespace FenviRex.XPlane
         public void SetCOM1(string freq)
         {
             XPMessage comMessage = new XPMessage(XPMessageType.RadioFrequency);
-            comMessage.Add((ushort)XPRadio.COM1);
+            comMessage.Add((ushort)RadioType.COM1);
             comMessage.Add(ConvertNAVCOM(freq));
             comMessage.Add((ushort)0);              // Course (N/A)            
             Send(comMessage);
@@ -283,7 +288,7 @@ namespace FenviRex.XPlane
         public void SetCOM2(string freq)
         {
             XPMessage comMessage = new XPMessage(XPMessageType.RadioFrequency);
-            comMessage.Add((ushort)XPRadio.COM2);
+            comMessage.Add((ushort)RadioType.COM2);
             comMessage.Add(ConvertNAVCOM(freq));
             comMessage.Add((ushort)0);     // Course (N/A)            
             Send(comMessage);
@@ -293,7 +298,7 @@ namespace FenviRex.XPlane
         public void SetNAV1(string freq, short hdg = -1)
         {
             XPMessage comMessage = new XPMessage(XPMessageType.RadioFrequency);
-            comMessage.Add((ushort)XPRadio.NAV1);
+            comMessage.Add((ushort)RadioType.NAV1);
             comMessage.Add(ConvertNAVCOM(freq));
             comMessage.Add((ushort)hdg);
             Send(comMessage);
@@ -303,17 +308,27 @@ namespace FenviRex.XPlane
         public void SetNAV2(string freq, short hdg = -1)
         {
             XPMessage comMessage = new XPMessage(XPMessageType.RadioFrequency);
-            comMessage.Add((ushort)XPRadio.NAV2);
+            comMessage.Add((ushort)RadioType.NAV2);
             comMessage.Add(ConvertNAVCOM(freq));
             comMessage.Add((ushort)hdg);
             Send(comMessage);
             ProcessACK(comMessage.ID, new ACKReceipt(delegate { this.SendLogMessage(String.Format("NAV2 radio set to {0}", freq)); }));
         }
 
+        public void SetNAV1(double freq, short hdg)
+        {
+            SetNAV1(freq.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), hdg);
+        }
+
+        public void SetNAV2(double freq, short hdg)
+        {
+            SetNAV2(freq.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture), hdg);
+        }
+
         public void SetADF1(string freq)
         {
             XPMessage comMessage = new XPMessage(XPMessageType.RadioFrequency);
-            comMessage.Add((ushort)XPRadio.ADF1);
+            comMessage.Add((ushort)RadioType.ADF1);
             comMessage.Add(ConvertNAVCOM(freq));
             comMessage.Add((ushort)0);     // Course (N/A)            
             Send(comMessage);
@@ -342,7 +357,7 @@ namespace FenviRex.XPlane
             }
 
             XPMessage comMessage = new XPMessage(XPMessageType.RadioFrequency);
-            comMessage.Add((ushort)XPRadio.Transponder);
+            comMessage.Add((ushort)RadioType.XPDR);
             // The four digits are parsed as a decimal number, so "1234" goes out as 1234.
             comMessage.Add(UInt16.Parse(cleanCode.ToString())); 
             comMessage.Add((ushort)0);     // Course (N/A)            
@@ -461,7 +476,7 @@ namespace FenviRex.XPlane
             set
             {
                 XPMessage load = new XPMessage(XPMessageType.WeightStations);
-                load.Add((ushort)XPWeightEA.Passengers);
+                load.Add((ushort)PayloadOperation.PassengerCount);
                 load.Add(true);
                 load.Add(value);
                
@@ -484,7 +499,7 @@ namespace FenviRex.XPlane
             set
             {
                 XPMessage load = new XPMessage(XPMessageType.WeightStations);
-                load.Add((ushort)XPWeightEA.FuelTanks);
+                load.Add((ushort)PayloadOperation.Fuel);
                 load.Add(true);
                 load.Add((ushort)value.Count);
 
@@ -541,7 +556,7 @@ namespace FenviRex.XPlane
                 Console.WriteLine("Loading " + paxWeight.ToString("##0.00") + " pax, " + cargoWeight.ToString("##0.00") + " cargo");
 
                 XPMessage load = new XPMessage(XPMessageType.WeightStations);
-                load.Add((ushort)XPWeightEA.LoadWeight);
+                load.Add((ushort)PayloadOperation.Payload);
                 load.Add(true);
                 load.Add(paxWeight);
                 load.Add(cargoWeight);
@@ -753,7 +768,7 @@ namespace FenviRex.XPlane
                             {
                                 _stats.BytesIn += (uint)ret;
                                 pr.Write(buffer, 0, ret);
-                                if (pr.HasCompletePacket)
+                                while (pr.HasCompletePacket)
                                 {
                                     byte[] message = null;
                                     try
@@ -768,6 +783,7 @@ namespace FenviRex.XPlane
                                         {
                                             SendLogMessage(BitConverter.ToString(message), LogSeverity.Trace);
                                         }
+                                        else break;     // GetPacket refused the data; it stays for the next read
                                     }
                                     catch (Exception ex)
                                     {
@@ -858,9 +874,9 @@ namespace FenviRex.XPlane
                     PositionData lastPos = XPMessage.ProcessPositionData(br, _acInfo, ref _doorStatus);
 
                     // If the sim crashed on December 31 at 11:59:59, we need to add 1 year the last time
-                    if (lastPos.SimTime.Year < (_lastPos?.SimTime.Year ?? -1))
+                    if (lastPos.SimTime < (_lastPos?.SimTime.AddMonths(-6) ?? DateTime.MinValue))
                     {
-                        lastPos.SimTime.AddYears(1);
+                        lastPos.SimTime = lastPos.SimTime.AddYears(1);
                     }
                     _lastPos = lastPos;
 
@@ -873,7 +889,7 @@ namespace FenviRex.XPlane
                     _simVersion = (xpVer.Major == 11) ? SimVersion.XP11 : xpVer.Major == 10 ? SimVersion.XP10 : SimVersion.Invalid;
 
                     // If we are running older software, disconnect
-                    int minPlugVer = (_pluginType == PluginType.ACARS) ? MIN_ACARS_PLUGIN_VERSION : MIN_FENVIREX_PLUGIN_VERFSION; 
+                    int minPlugVer = (_pluginType == PluginType.GVA) ? MIN_ACARS_PLUGIN_VERSION : MIN_FENVIREX_PLUGIN_VERFSION; 
                     // Versions are packed as major << 16 plus the lower parts, so they compare as
                     // plain integers. X-Plane 11.20 gives (11 << 16) + 20 = 0xB0014, which equals
                     // MIN_XP_VERSION. Plugin 2.2.1 gives 0x20000 + 0x200 + 1 = 0x20201.

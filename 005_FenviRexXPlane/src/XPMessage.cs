@@ -445,6 +445,14 @@ namespace FenviRex.XPlane
         XPDR
     }
 
+    /// <summary>
+    /// Exit number meaning every exit; the program asks IsDoorOpen(255) for "any door open".
+    /// </summary>
+    internal enum AircraftExit : short
+    {
+        All = 255
+    }
+
     internal enum PayloadOperation : ushort
     {
         Fuel = 0,
