@@ -189,12 +189,13 @@ namespace FenviRex
         {
             // The simulator's touchdown values win; otherwise the last airborne sink rate is used,
             // since the rate on the ground is already near zero.
-            int vSpeed = pos.VerticalSpeed;
+            // TouchdownSpeed is the sink rate at touchdown, in feet per minute.
+            int vSpeed = (pos.TouchdownSpeed != 0) ? pos.TouchdownSpeed : pos.VerticalSpeed;
             if ((vSpeed >= 0) && (_lastAirborne != null))
                 vSpeed = _lastAirborne.VerticalSpeed;
 
             info.LandingTime = DateTime.UtcNow;
-            info.LandingSpeed = (pos.TouchdownSpeed != 0) ? pos.TouchdownSpeed : pos.Airspeed;
+            info.LandingSpeed = pos.Airspeed;
             info.LandingVSpeed = (short)Math.Max(short.MinValue, Math.Min(short.MaxValue, vSpeed));
             info.LandingG = (pos.TouchdownG != 0) ? pos.TouchdownG : pos.GForce;
             info.LandingFuel = pos.Fuel;
