@@ -18,7 +18,7 @@ namespace FenviRex
 			/// Returns a human-readable file filter for this plan type.
 			/// </summary>
 			public string FileFilter {
-				get { return "FS2004 / FSX Flight Plans (*.pln)|*.pln"; }
+				get { return "FS2004 Flight Plans (*.pln)|*.pln"; }
 			}
 
 			/// <summary>
@@ -49,14 +49,14 @@ namespace FenviRex
 			sb.Append(Math.Abs(p.LatitudeDegrees).ToString("#0"));
 			sb.Append("* ");
 			// Minutes come from the fraction left after whole degrees, kept positive.
-			sb.Append(Math.Abs((p.Latitude - p.LatitudeDegrees) * 60.0).ToString("#0.00"));
+			sb.Append(Math.Abs((p.Latitude - p.LatitudeDegrees) * 60.0).ToString("#0.00", System.Globalization.CultureInfo.InvariantCulture));
 			sb.Append("', ");
 			sb.Append((p.Longitude >= 0) ? 'E' : 'W');
 			sb.Append(Math.Abs(p.LongitudeDegrees).ToString("##0"));
 			sb.Append("* ");
-			sb.Append(Math.Abs((p.Longitude - p.LongitudeDegrees) * 60.0).ToString("#0.00"));
+			sb.Append(Math.Abs((p.Longitude - p.LongitudeDegrees) * 60.0).ToString("#0.00", System.Globalization.CultureInfo.InvariantCulture));
 			sb.Append("', +");
-			sb.Append(p.Altitude.ToString("000000.00"));
+			sb.Append(p.Altitude.ToString("000000.00", System.Globalization.CultureInfo.InvariantCulture));
 			sb.Append(',');
 			return sb.ToString();
 		}
@@ -125,8 +125,8 @@ namespace FenviRex
 						NavigationAid n = new NavigationAid();
 						// Fields are counted from the end, so a leading region field can be
 						// present or not.
-						n.Code = awp[awp.Length - 6];
-						n.TypeName = awp[awp.Length - 5];
+						n.Code = awp[awp.Length - 6].Trim();
+						n.TypeName = awp[awp.Length - 5].Trim();
 						n.Latitude = ConvertFS9LatLon(awp[awp.Length - 4]);
 						n.Longitude = ConvertFS9LatLon(awp[awp.Length - 3]);
 						fp.AddWaypoint(n);
@@ -142,7 +142,7 @@ namespace FenviRex
 			}
 			// Waypoints build the route only when the file had no route text.
 			if (!hasRoute && routeNavs.Count > 1)
-				fp.Route = string.Format("{0} {1}", fp.Route, string.Join(" ", routeNavs.ToArray()));
+				fp.Route = string.Format("{0} {1}", fp.Route, string.Join(" ", routeNavs.ToArray())).Trim();
 			
 			// FS9 placed STARs at the end of the list of waypoints; check for it.
 			string star = RegTools.ReadINI("flightplan", "star", null, FileName);
@@ -180,6 +180,7 @@ namespace FenviRex
             RegTools.WriteINI("flightplan", "routetype", "0", FileName);
             RegTools.WriteINI("flightplan", "fenviRex", "1", FileName);
             RegTools.WriteINI("flightplan", "cruising_altitude", ca, FileName);
+            RegTools.WriteINI("flightplan", "route", rt.Route, FileName);
             RegTools.WriteINI("flightplan", "departure_id", rt.AirportD.ICAO + ", " + FormatFS9LatLon(rt.AirportD), FileName);
             RegTools.WriteINI("flightplan", "departure_position", "GATE ?", FileName);
             RegTools.WriteINI("flightplan", "destination_id", rt.AirportA.ICAO + ", " + FormatFS9LatLon(rt.AirportA), FileName);

@@ -61,7 +61,7 @@ namespace FenviRex
 			sb.Append("' ");
 			sb.Append(p.LongitudeSeconds.ToString());
 			sb.Append(".00\",+");
-			sb.Append(p.Altitude.ToString("000000.00"));
+			sb.Append(p.Altitude.ToString("000000.00", System.Globalization.CultureInfo.InvariantCulture));
 			return sb.ToString();
 		}
 
@@ -140,6 +140,7 @@ namespace FenviRex
 					plan.AddWaypoint(awp);
 					
 					string tAr = XMLTools.GetChild(n, "ATCAirway", string.Empty);
+					awp.Airway = tAr;
 					// A point with no airway ends any pending airway: the airway name is kept only
 					// if it had points after its entry.
 					if(string.IsNullOrEmpty(tAr))
@@ -147,9 +148,8 @@ namespace FenviRex
 						if(!string.IsNullOrEmpty(pointNav))
 						{
 							if(!string.IsNullOrEmpty(arwy) && arwyPts > 0) routeNavs.Add(arwy);
-							// Throws if the arrival airport was not found, since AirportA is then
-							// null.
-							if(awp.Code != plan.AirportA.Code) routeNavs.Add(pointNav);
+							// The airway's exit point is kept, also when the arrival follows it.
+							if(pointNav != plan.AirportA?.Code) routeNavs.Add(pointNav);
 						}
 						routeNavs.Add(awp.Code);
 						pointNav = string.Empty;
@@ -210,7 +210,7 @@ namespace FenviRex
 			docEl.AppendChild(root);
 
 			// Cruise altitude fix
-			string ca = rt.CruiseAltitude;
+			string ca = rt.CruiseAltitude ?? string.Empty;
 			// Flight levels become feet, for example FL350 becomes 35000; bad numbers become 0.
 			if(ca.StartsWith("FL"))
 			{
@@ -249,15 +249,25 @@ namespace FenviRex
 			root.AppendChild(wp);
 			
 			foreach(NavigationAid pt in rt.Waypoints) {
+				if(pt.Code == rt.AirportD.ICAO || pt.Code == rt.AirportA.ICAO) continue;
 				wp = doc.CreateElement("ATCWaypoint");
 				wp.SetAttribute("id", pt.Code);
 				XMLTools.AddXMLField(wp, "ATCWaypointType", pt.TypeName, false);
 				XMLTools.AddXMLField(wp, "WorldPosition", FormatFSXLatLon(pt), false);
+				if(!string.IsNullOrEmpty(pt.Airway)) XMLTools.AddXMLField(wp, "ATCAirway", pt.Airway, false);
 				XmlElement icao = XMLTools.AddXMLChild(wp, "ICAO", "ICAOIdent", pt.Code, false);
 				if(!string.IsNullOrEmpty(pt.Region))
 					XMLTools.AddXMLField(icao, "ICAORegion", pt.Region, false);
 				root.AppendChild(wp);
 			}
+
+			// Arrival waypoint
+			wp = doc.CreateElement("ATCWaypoint");
+			wp.SetAttribute("id", rt.AirportA.ICAO);
+			XMLTools.AddXMLField(wp, "ATCWaypointType", "Airport", false);
+			XMLTools.AddXMLField(wp, "WorldPosition", FormatFSXLatLon(rt.AirportA), false);
+			XMLTools.AddXMLChild(wp, "ICAO", "ICAOIdent", rt.AirportA.ICAO, false);
+			root.AppendChild(wp);
 
 			// FileMode.Create overwrites an existing file, unlike the X-Plane writer.
 			using(FileStream fs = new FileStream(FileName, FileMode.Create))

@@ -131,15 +131,15 @@ namespace FenviRex
                         string[] details = line.Split(new char[] { ' ' });
                         // Lines with five or more space-separated fields become waypoints; shorter
                         // lines are ignored.
-                        if (details.Length > 4)
+                        // Type 0 is the closing "0 ---- 0 0.000000 0.000000" line, not a waypoint.
+                        if (details.Length > 4 && details[0] != "0")
                         {
                             // Build navigation aid
                             NavigationAid n = new NavigationAid();
                             n.Code = details[1];
-                            // Parsing uses the current culture, so a comma decimal separator
-                            // changes how coordinates are read.
-                            n.Latitude = double.Parse(details[3]);
-                            n.Longitude = double.Parse(details[4]);
+                            // Coordinates have a decimal point, whatever the current culture.
+                            n.Latitude = double.Parse(details[3], System.Globalization.CultureInfo.InvariantCulture);
+                            n.Longitude = double.Parse(details[4], System.Globalization.CultureInfo.InvariantCulture);
                             switch (details[0])
                             {
                                 case "1":
@@ -162,6 +162,16 @@ namespace FenviRex
                     }
                 }
             }
+
+            // The plan runs from its first airport to its last; the fixes between are its route.
+            System.Collections.Generic.List<NavigationAid> wps = fp.Waypoints;
+            int d = wps.FindIndex(n => n.Type == Navaid.Airport), a = wps.FindLastIndex(n => n.Type == Navaid.Airport);
+            if (d < a)
+            {
+                fp.AirportD = Main.config.GetAirport(wps[d].Code);
+                fp.AirportA = Main.config.GetAirport(wps[a].Code);
+            }
+            fp.Route = fp.RouteFromWaypoints();
             return fp;
         }
 
@@ -179,7 +189,12 @@ namespace FenviRex
                     sw.WriteLine("3 version");
                     sw.WriteLine("4");
                     sw.WriteLine("1");
-                    foreach (NavigationAid wp in rt.Waypoints)
+                    // The airports open and close the plan, as Open reads them.
+                    Func<Airport, NavigationAid> apt = ap => new NavigationAid { Code = ap.ICAO, Type = Navaid.Airport, Latitude = ap.Latitude, Longitude = ap.Longitude, Altitude = ap.Altitude };
+                    System.Collections.Generic.List<NavigationAid> wps = rt.Waypoints.FindAll(n => n.Code != rt.AirportD.ICAO && n.Code != rt.AirportA.ICAO);
+                    wps.Insert(0, apt(rt.AirportD));
+                    wps.Add(apt(rt.AirportA));
+                    foreach (NavigationAid wp in wps)
                     {
                         System.Collections.Generic.IList<string> sl = new System.Collections.Generic.List<string>();
                         switch (wp.Type)
@@ -202,8 +217,8 @@ namespace FenviRex
                         sl.Add(wp.Code);
                         // Fields follow Open's layout: type, code, altitude, latitude, longitude.
                         sl.Add(wp.Altitude.ToString());
-                        sl.Add(wp.Latitude.ToString());
-                        sl.Add(wp.Longitude.ToString());
+                        sl.Add(wp.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture));
+                        sl.Add(wp.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture));
                         sw.WriteLine(string.Join(" ", sl));
                     }
                 }

@@ -175,6 +175,9 @@ namespace FenviRex
             try
             {
                 writer.FileName = fd.FileName;
+                // The dialog has confirmed any overwrite: the INI writers would merge into the old
+                // file and the X-Plane writer refuses an existing one.
+                File.Delete(fd.FileName);
                 writer.Save(Main.info);
                 // The folder is remembered only after a successful write.
                 Main.config.SavedFlightsPath = Path.GetDirectoryName(fd.FileName);

@@ -69,6 +69,30 @@ namespace FenviRex
             }
         }
 
+        /// <summary>
+        /// The route that waypoints spell, for plans that hold no route text: each fix but the
+        /// airports, with the airway that leads to a fix (its Airway) named before the last fix
+        /// reached on it.
+        /// </summary>
+        public string RouteFromWaypoints()
+        {
+            List<string> route = new List<string>();
+            List<NavigationAid> wps = Waypoints;
+            for (int i = 0; i < wps.Count; i++)
+            {
+                NavigationAid n = wps[i];
+                string airway = (n.Airway == "DCT") ? string.Empty : (n.Airway ?? string.Empty);
+                bool airport = n.Type == Navaid.Airport || (AirportD != null && n.Code == AirportD.ICAO) || (AirportA != null && n.Code == AirportA.ICAO);
+                if (airport || (airway.Length > 0 && i + 1 < wps.Count && wps[i + 1].Airway == n.Airway))
+                    continue;
+                if (airway.Length > 0)
+                    route.Add(airway);
+                route.Add(n.Code);
+            }
+
+            return string.Join(" ", route);
+        }
+
         public bool IsPopulated
         {
             get

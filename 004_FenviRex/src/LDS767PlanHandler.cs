@@ -80,6 +80,7 @@ namespace FenviRex
                 }
             }
 
+            fp.Route = fp.RouteFromWaypoints();
             return fp;
         }
 
@@ -97,7 +98,7 @@ namespace FenviRex
                 {
                     // The fixed 30 fills the field that Open skips; the trailing ",0,0,0"
                     // completes each waypoint record.
-                    sw.Write("W,{0},{1},30,{2},{3},", n.Code, n.Airway, n.Latitude, n.Longitude);
+                    sw.Write(string.Format(System.Globalization.CultureInfo.InvariantCulture, "W,{0},{1},30,{2},{3},", n.Code, n.Airway, n.Latitude, n.Longitude));
                     sw.Write((string.IsNullOrEmpty(n.Frequency) ? "0.000000" : n.Frequency));
                     sw.WriteLine(",0,0,0");
                 }

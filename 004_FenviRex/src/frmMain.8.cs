@@ -24,6 +24,7 @@ namespace FenviRex
 			this.mainMenu1 = new System.Windows.Forms.MenuStrip();
 			this.fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 			this.mnuOpenFlightPlan = new System.Windows.Forms.ToolStripMenuItem();
+			this.mnuSaveFlightPlan = new System.Windows.Forms.ToolStripMenuItem();
 			this.mnuSubmitFlight = new System.Windows.Forms.ToolStripMenuItem();
 			this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
 			this.mnuConfig = new System.Windows.Forms.ToolStripMenuItem();
@@ -159,6 +160,7 @@ namespace FenviRex
 			// 
 			this.fileToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
 			this.mnuOpenFlightPlan,
+			this.mnuSaveFlightPlan,
 			this.mnuSubmitFlight,
 			this.toolStripSeparator2,
 			this.mnuConfig,
@@ -175,6 +177,13 @@ namespace FenviRex
 			this.mnuOpenFlightPlan.Size = new System.Drawing.Size(161, 22);
 			this.mnuOpenFlightPlan.Text = "&Open Flight Plan";
 			this.mnuOpenFlightPlan.Click += new System.EventHandler(this.mnuOpenFlightPlan_Click);
+			// 
+			// mnuSaveFlightPlan
+			// 
+			this.mnuSaveFlightPlan.Name = "mnuSaveFlightPlan";
+			this.mnuSaveFlightPlan.Size = new System.Drawing.Size(161, 22);
+			this.mnuSaveFlightPlan.Text = "&Save Flight Plan";
+			this.mnuSaveFlightPlan.Click += new System.EventHandler(this.mnuSaveFlightPlan_Click);
 			// 
 			// mnuSubmitFlight
 			// 

@@ -13,6 +13,8 @@ using System.Windows.Forms;
 
 namespace FenviRex {
     public partial class frmMain : System.Windows.Forms.Form {
+        private ToolStripMenuItem mnuSaveFlightPlan;
+
         private void OnMapUpdateSent(Task<bool> tr) {
             // Reading Result blocks until the task finishes and rethrows a faulted task's
             // exception, so this continuation should only run after the send has completed.

@@ -240,7 +240,7 @@ namespace FenviRex.XPlane
             bool flightLoaded = false;
             lock (restoreLock)
             {
-                flightLoaded = Monitor.Wait(restoreLock, 35000, true);
+                flightLoaded = _acks.HasReceived(restoreMessage.ID) || Monitor.Wait(restoreLock, 35000, true);
             }
 
             return flightLoaded;
@@ -931,7 +931,10 @@ namespace FenviRex.XPlane
                     _acks.Receive(ackID);
 
                     ACKReceipt rcpt;
-                    if (_ackDelegates.TryGetValue(ackID, out rcpt))
+                    bool hasReceipt;
+                    lock (_ackDelegates)
+                        hasReceipt = _ackDelegates.TryGetValue(ackID, out rcpt);
+                    if (hasReceipt)
                     {
                         // The receipt runs synchronously here, so a slow callback delays reading
                         // further packets.
@@ -1086,7 +1089,11 @@ namespace FenviRex.XPlane
             _acks.Queue(id);
             if (rcpt != null)
             {
-                _ackDelegates[id] = rcpt;
+                lock (_ackDelegates)
+                    _ackDelegates[id] = rcpt;
+                // The ACK may have come back before the callback was registered.
+                if (_acks.HasReceived(id))
+                    rcpt();
             }
         }
         #endregion
