@@ -20,9 +20,9 @@ namespace FenviRex
     /// <summary>cat II ILS</summary>
     public static readonly ILSCategory CATII = new ILSCategory ("CATII",2,Char.MinValue,100,1150);
     /// <summary>cat IIIa ILS</summary>
-    public static readonly ILSCategory CATIIIa = new ILSCategory ("CATIIa",3,'a',50,660);
+    public static readonly ILSCategory CATIIIa = new ILSCategory ("CATIIIa",3,'a',50,660);
 		/// <summary>cat IIIb ILS</summary>
-    public static readonly ILSCategory CATIIIb = new ILSCategory ("CATIIb",3,'b',25,250);
+    public static readonly ILSCategory CATIIIb = new ILSCategory ("CATIIIb",3,'b',25,250);
     /// <summary>cat IIIc ILS</summary>
     public static readonly ILSCategory CATIIIc = new ILSCategory ("CATIIIc",3,'c',10,50);
     /// <summary>

@@ -721,7 +721,7 @@ namespace FenviRex {
             }
             // Simulator files are skipped when no FSFiles folder is configured.
             if(!string.IsNullOrEmpty(Main.config.FSFiles)) {
-                string fPath = Path.Combine(Main.config.FSFiles, fID);
+                string fPath = Path.Combine(Main.config.FSFiles, "fenviRex Flight"); // the name the bridges save the situation as
                 DeleteFile(string.Format("{0}.FLT", fPath));
                 DeleteFile(string.Format("{0}.WX", fPath));
                 DeleteFile(string.Format("{0}.FXML", fPath));

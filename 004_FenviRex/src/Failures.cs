@@ -87,36 +87,47 @@ namespace FenviRex
 					// Only the first EngineCount engines are listed, so failures set on higher
 					// engines stay hidden until the count grows.
 					for(short i = 0; i < engCount; i++) {
-						// Engine numbers are zero-based, for example "Engine0" and "Rev3".
-						if(engFailure[i]) failures.Add("Engine" + i.ToString());
-						if(revFailure[i]) failures.Add("Rev" + i.ToString());
+						// Engine numbers are one-based, as the settings and the bridges count them: "Engine1" to "Rev4".
+						if(engFailure[i]) failures.Add("Engine" + (i + 1).ToString());
+						if(revFailure[i]) failures.Add("Rev" + (i + 1).ToString());
 					}
 					return failures;
 				}
 			}
 
+			/// <summary>
+			/// A copy for one flight: failures it disables leave these settings as they are.
+			/// </summary>
+			public Failures Copy()
+			{
+				Failures f = (Failures)MemberwiseClone();
+				f.engFailure = (bool[])engFailure.Clone();
+				f.revFailure = (bool[])revFailure.Clone();
+				return f;
+			}
+
 			public void SetEngineFailure(int eng, bool hasFailure)
 			{
 				// Out-of-range engine numbers are ignored rather than thrown.
-				if(eng >= 0 && eng < 4) engFailure[eng] = hasFailure;
+				if(eng >= 1 && eng <= 4) engFailure[eng - 1] = hasFailure;
 			}
 
 			public void SetReverserFailure(int eng, bool hasFailure)
 			{
-				if(eng >= 0 && eng < 4) revFailure[eng] = hasFailure;
+				if(eng >= 1 && eng <= 4) revFailure[eng - 1] = hasFailure;
 			}
 			
 			public bool EngineFailure(int eng) {
-				// Any engine outside 0 to 3 reports no failure.
-				if(eng >= 0 && eng < 4)
-					return engFailure[eng];
+				// Any engine outside 1 to 4 reports no failure.
+				if(eng >= 1 && eng <= 4)
+					return engFailure[eng - 1];
 				
 				return false;
 			}
 			
 			public bool ReverserFailure(int eng) {
-				if(eng >= 0 && eng < 4)
-					return revFailure[eng];
+				if(eng >= 1 && eng <= 4)
+					return revFailure[eng - 1];
 				
 				return false;
 			}
@@ -185,12 +196,12 @@ namespace FenviRex
 						Gear = false;
 						break;
 					case "Engine":
-						// A digit above 3 here throws IndexOutOfRangeException, since there is no
+						// A digit outside 1 to 4 here throws IndexOutOfRangeException, since there is no
 						// range check as in SetEngineFailure.
-						engFailure[em] = false;
+						engFailure[em - 1] = false;
 						break;
 					case "Rev":
-						revFailure[em] = false;
+						revFailure[em - 1] = false;
 						break;
 				}
 			}

@@ -75,8 +75,11 @@ namespace FenviRex {
 
             // Color even numbered rows differently, make sure text renders properly
             bool even = ( e.ItemIndex & 1 ) == 1;
-            e.Item.BackColor = ( even ) ? Color.White : Color.GhostWhite;
-            e.Item.UseItemStyleForSubItems = true;
+            // Set only on a change: under Mono each set repaints the list, and painting here again
+            // would never end (Application.DoEvents in frmDownload.Wait then never returns)
+            Color back = ( even ) ? Color.White : Color.GhostWhite;
+            if ( e.Item.BackColor != back ) e.Item.BackColor = back;
+            if ( !e.Item.UseItemStyleForSubItems ) e.Item.UseItemStyleForSubItems = true;
         }
 
         private void lstErrors_DrawColumnHeader( object sender, DrawListViewColumnHeaderEventArgs e ) {
@@ -128,8 +131,10 @@ namespace FenviRex {
         }
 
         private void frmError_FormClosing( object sender, FormClosingEventArgs e ) {
-            // Only allow the form to be closed by the user
-            e.Cancel = ( e.CloseReason != CloseReason.UserClosing );
+            // Only allow the form to be closed by the user, and then only hide it: Forms.Error is
+            // made once and shown again for the next error (a closed form is disposed)
+            e.Cancel = true;
+            if ( e.CloseReason == CloseReason.UserClosing ) { Forms.Position.Save( this ); Hide(); }
         }
 
         private void frmError_FormClosed( object sender, FormClosedEventArgs e ) {

@@ -752,6 +752,8 @@ namespace FenviRex
                     Main.SetComboChoices (cboAirportD, airports, Main.info.AirportD, "-");
                     Main.SetComboChoices (cboAirportA, airports, Main.info.AirportA, "-");
                 }
+                // The alternates are listed once an arrival airport is chosen; until then the list holds its "-" entry, which ResetFlightInfo and txtAirportL_Leave rely on
+                if (cboAirportL.Items.Count == 0) Main.SetComboChoices (cboAirportL, null, null, "-");
                 Networks = Main.config.Key.Networks;
 
                 // Get the equipment choices - we're caching this data for speed of startup
@@ -806,9 +808,10 @@ namespace FenviRex
 
                     // Test to see if prior flight was left behind by XP or by a crash
                     bool hasUserDir = !String.IsNullOrEmpty (Main.config.FSFiles);
-                    bool newFormat = (fs != null) && ((fs.SimulatorVersion == SimVersion.P3D) || (fs.SimulatorVersion == SimVersion.P3D));
-                    string flightFn = String.Format ("fenviRex Flight.{0}", newFormat ? "fxml" : "flt");
-                    bool haveOldFlight = hasUserDir && File.Exists (Path.Combine (Main.config.FSFiles, flightFn));
+                    bool newFormat = (fs != null) && ((fs.SimulatorVersion == SimVersion.P3D) || (fs.SimulatorVersion == SimVersion.P3Dx64));
+                    string flightFn = String.Format ("fenviRex Flight.{0}", newFormat ? "FXML" : "FLT");
+                    // Without a simulator files folder (X-Plane's plug-in keeps the situation) the saved data decides
+                    bool haveOldFlight = hasUserDir ? File.Exists (Path.Combine (Main.config.FSFiles, flightFn)) : (sf != null);
                     if (hasUserDir)
                     {
                         if (!haveOldFlight && (sf != null))

@@ -815,6 +815,7 @@ namespace FenviRex
 			if (Main.config.FailuresEnabled)
 			{
 				mnuFailures.Visible = false;
+				fCfg = null; failureCount = 0; // each flight starts from the current failure settings
 				tmrFailures.Enabled = true;
 				Main.config.FailureConfig.EngineCount = Main.pos.EngineCount;
 				ShowDebugMessage("Initializing Failure data", true);

@@ -47,7 +47,7 @@ namespace FenviRex {
                                     ShowMessage(t.Exception.InnerException.Message, MsgColors.ErrorColor, true);
                                 } else {
                                     ShowMessage(string.Format("Pinging {0} [{1}]...", Main.config.HTTPServer, ip), MsgColors.TextColor, true);
-                                    ShowMessage(string.Format("{0}: bytes={1} time{2}ms TTL={3}", png.Result == IPStatus.TimedOut ? "TIMEOUT" : "REPLY", 128, png.Latency >= 1 ? " " + png.Latency : string.Empty, 250 - png.Latency), t.Result == IPStatus.Success ? MsgColors.OKColor : MsgColors.TextColor, false);
+                                    ShowMessage(string.Format("{0}: bytes={1} time{2}ms TTL={3}", png.Result == IPStatus.TimedOut ? "TIMEOUT" : "REPLY", 128, png.Latency >= 1 ? "=" + png.Latency : "<1", 250 - png.Latency), t.Result == IPStatus.Success ? MsgColors.OKColor : MsgColors.TextColor, false);
                                 }
                             });
                             pngTask.Start();
@@ -74,6 +74,7 @@ namespace FenviRex {
                                 // airport lists arrived.
                                 Main.SetConfiguration(t.Result.Item1, t.Result.Item2, null);
                                 Forms.Main.UpdateAirportFilter(true);
+                                Main.SetComboChoices(cboEquipment, Main.config.EquipmentTypes, Main.info.EquipmentType, "-");
                             }
                         }
                     });
@@ -130,7 +131,7 @@ namespace FenviRex {
                         ushort? nmTo = Main.pos?.DistanceTo(Main.info.AirportA);
                         if (Main.info.AirportA == null) {
                             throw new InvalidOperationException("No destination specified");
-                        } else if (umDist <= (nmTo ?? (ushort)0)) {
+                        } else if (umDist >= (nmTo ?? ushort.MaxValue)) { // already within that distance
                             throw new InvalidOperationException("Too close to destination");
                         }
                         Main.info.PauseTimer = new PauseTimer(PauseAt.DistanceToDestination, umDist);
@@ -150,7 +151,7 @@ namespace FenviRex {
                         // Keeps the simulator's date and takes only the typed time of day.
                         dt = Main.pos.SimTime.Date.Add(dt.TimeOfDay); // Absolute sim time, specified in UTC, we convert it to simtime
                         // A time already in the past is moved to the following day.
-                        if (dt < DateTime.UtcNow) {
+                        if (dt < Main.pos.SimTime) { // the simulator's clock, not this machine's
                             dt = dt.AddDays(1);
                         }
                         ShowMessage(string.Format("Pausing simulator at {0} UTC (sim time)", dt.ToString("MM/dd HH:mm")), MsgColors.TextColor, true);
@@ -158,8 +159,8 @@ namespace FenviRex {
                     } else if (Main.pos != null && Main.info.AirportA != null) {
                         TimeSpan ts = dt.TimeOfDay;
                         // Math.Max keeps the divisor at least 1 when groundspeed is zero or
-                        // negative. This is integer division, so 300 / 450 gives 0.
-                        int minutes = Main.pos.DistanceTo(Main.info.AirportA) / Math.Max((short)1, Main.pos.Groundspeed);
+                        // negative. This is integer division, so 300 miles at 450 knots gives 40.
+                        int minutes = Main.pos.DistanceTo(Main.info.AirportA) * 60 / Math.Max((short)1, Main.pos.Groundspeed);
                         ShowMessage(string.Format("Pausing simulator when {0} from destination (~ {1} minutes)", ts, minutes), MsgColors.TextColor, true);
                         Main.info.PauseTimer = new PauseTimer(PauseAt.TimeToDestination, ts);
                     } else {
@@ -181,9 +182,10 @@ namespace FenviRex {
                     IList<Airport> lst = alt.Calculate(refLoc, 5);
                     if (lst.Count > 0) {
                         Airport apt = lst[0];
+                        bool blnNew = apt != Main.info.AirportL; // before the combo's handler sets it
                         Main.SetComboChoices(cboAirportL, lst, apt, "-");
                         // The alternate is announced only when it actually changes.
-                        if (apt != Main.info.AirportL) {
+                        if (blnNew) {
                             Main.info.AirportL = apt;
                             txtAirportL.Text = Format.Code(apt);
                             ShowMessage(string.Format("Alternate airport is now {0}", Format.Airport(apt)), MsgColors.TextColor, true);
@@ -348,7 +350,7 @@ namespace FenviRex {
                     short sdDoor = 0;
                     if (short.TryParse(aryParts[1], out sdDoor)) {
                         IList<short> exits = sim.AircraftInformation.GetExits(ExitType.ALL);
-                        if (!exits.Contains(sdDoor)) {
+                        if (exits.Count > 0 && !exits.Contains(sdDoor)) { // X-Plane lists none: its bridge checks the door
                             throw new InvalidOperationException(string.Format("Invalid exit number - {0}", sdDoor));
                         }
                         bool blnClose = "close".Equals(szCmd);
@@ -515,7 +517,7 @@ namespace FenviRex {
                             foreach (WeatherInfo wxRecord in t.Result) {
                                 Forms.Weather.ShowWX(wxRecord);
                             }
-                            Forms.Weather.Show(this);
+                            Invoke((MethodInvoker)(() => Forms.Weather.Show(this))); // a window is shown on the UI thread
                         }
                     }, TaskContinuationOptions.OnlyOnRanToCompletion).ContinueWith(Main.LogTaskError, TaskContinuationOptions.OnlyOnFaulted);
                     wxTask.Start();
@@ -548,9 +550,13 @@ namespace FenviRex {
                         if (!Main.info.InFlight) {
                             ShowMessage(".open <#> - Open aircraft door", MsgColors.TextColor, true);
                             ShowMessage(".close <#> - Close aircraft door", MsgColors.TextColor, true);
+                            ShowMessage(".jetway - Moves the jetway (Prepar3D)", MsgColors.TextColor, true);
                         }
-                        ShowMessage(".brigestats - Display simulator bridge statistics", MsgColors.TextColor, true);
+                        ShowMessage(".bridgestats - Display simulator bridge statistics", MsgColors.TextColor, true);
+                        ShowMessage(".alt - Picks an alternate near the destination", MsgColors.TextColor, true);
+                        ShowMessage(".divert - Picks an alternate near the aircraft", MsgColors.TextColor, true);
                     }                                        
+                    ShowMessage(".ping - Pings the fenviRex server", MsgColors.TextColor, true);
                     ShowMessage(".help - Display this help screen", MsgColors.TextColor, true);
                     break;
                 default:

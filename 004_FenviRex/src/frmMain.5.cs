@@ -155,10 +155,16 @@ namespace FenviRex
             // lines below rely on that inverted meaning.
             bool isMinimized = WindowState != FormWindowState.Minimized;
             // The window stays in the taskbar unless HideWhenMinimized is set and the window is
-            // minimized; in that case only the tray icon shows.
-            ShowInTaskbar = !Main.config.HideWhenMinimized || isMinimized;
-            notifyIcon1.Visible = Main.config.HideWhenMinimized && !isMinimized;
-            if (notifyIcon1.Visible) notifyIcon1.ShowBalloonTip(2250);
+            // minimized; in that case it is hidden and only the tray icon shows. Not through
+            // ShowInTaskbar: its change remakes the window, under Mono restored and with Load (the
+            // whole start-up) run again. Mono also repeats Resize: act on the change of state only.
+            if (Main.config.HideWhenMinimized && !isMinimized && !notifyIcon1.Visible)
+            {
+                notifyIcon1.Visible = true;
+                notifyIcon1.ShowBalloonTip(2250);
+                Hide();
+            }
+            else if (isMinimized) notifyIcon1.Visible = false;
         }
 
         private void notifyIcon1_DoubleClick(object sender, EventArgs e)
@@ -266,8 +272,7 @@ namespace FenviRex
 
         private void mnuSysTrayRestore_Click(object sender, EventArgs e)
         {
-            WindowState = FormWindowState.Normal;
-            Activate();
+            notifyIcon1_DoubleClick(sender, e);     // the window is hidden in the tray
         }
 
         private void tmrFailures_Tick(object sender, EventArgs e)
@@ -280,7 +285,7 @@ namespace FenviRex
 
             // The failure configuration is cached on the first tick in cruise, while Force is read
             // live from Main.config every time.
-            if (fCfg == null) fCfg = Main.config.FailureConfig;
+            if (fCfg == null) fCfg = Main.config.FailureConfig.Copy(); // fired failures are disabled in this flight's copy, not in the settings
             // Once MaxFailures is reached the timer turns itself off; a forced failure keeps it
             // running and does not count toward the limit.
             if (failureCount == fCfg.MaxFailures && !Main.config.FailureConfig.Force)
@@ -882,9 +887,13 @@ namespace FenviRex
                 if (_logSources.TryGetValue(e.Source, out var current)) _logSources[e.Source] = current + 1;
                 else _logSources[e.Source] = 1;
             }
+            // Silent failures are logged but not announced
+            if (Main.config.FailuresSilent && e.Data.StartsWith("SYSTEM FAILURE")) { _log.Log(e.Data); return; }
             switch (e.Level)
             {
                 case LogSeverity.Debug:
+                case LogSeverity.Verbose:
+                case LogSeverity.Trace:
                     ShowDebugMessage(e.Data); break;
                 case LogSeverity.Info:
                     ShowMessage(e.Data, MsgColors.TextColor); break;

@@ -240,7 +240,8 @@ namespace FenviRex
             cboEquipment.Tag = INTERNAL;
             if (Main.info.EquipmentType != null)
             {
-                cboEquipment.SelectedItem = Main.info.EquipmentType;
+                // Mono deselects (and raises SelectedIndexChanged, clearing EquipmentType) for an item not in the list; .NET keeps the selection
+                if (cboEquipment.Items.Contains(Main.info.EquipmentType)) cboEquipment.SelectedItem = Main.info.EquipmentType;
                 txtEquipment.Text = Main.info.EquipmentType.ICAO;
             }
             else
@@ -466,6 +467,11 @@ namespace FenviRex
                 Main.config.SaveEquipment();
 
                 ShowMessage(string.Format("Loaded {0} aircraft, {1} airports", tr.Result.Item1.Count, tr.Result.Item2.Count), MsgColors.TextColor, true);
+                // Into the choices too, with the virtual airlines, as .update does
+                UpdateAirportFilter(true);
+                Main.SetComboChoices(cboEquipment, Main.config.EquipmentTypes, Main.info.EquipmentType, "-");
+                ICollection<VirtualAirline> vas = RequestSender.RequestVAs();
+                if (vas.Count > 0) { Main.SetConfiguration(null, null, vas); UpdateVirtualAirline(true); }
             });
             t.Start();
         }
@@ -659,6 +665,7 @@ namespace FenviRex
 
         private void mnuRTFClearAll_Click(object sender, System.EventArgs e)
         {
+            rtfText.Select(0, 0);   // Mono's Clear fails (NullReferenceException) on a selection, e.g. after Select All
             rtfText.Clear();
         }
         #endregion

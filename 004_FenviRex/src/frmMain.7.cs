@@ -37,7 +37,9 @@ namespace FenviRex
 				                                                       System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read)) {
 					fp.CopyTo(ms);
 				}
-				byte[] bytes = aes.Decrypt(ms.ToArray(), Main.config.AESKey);		// using key
+				byte[] bytes;
+				try { bytes = aes.Decrypt(ms.ToArray(), Main.config.AESKey); }		// using key
+				catch (System.Security.Cryptography.CryptographicException) { ShowMessage("Error loading saved flight data", MsgColors.ErrorColor, true); return; } // not this installation's, or damaged
 				xmlDoc = System.Text.Encoding.UTF8.GetString(bytes);
 			}
 

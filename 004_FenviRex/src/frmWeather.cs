@@ -167,6 +167,8 @@ namespace FenviRex
 						// The ILS category value indexes ILSCOLORS directly, so it must stay
 						// within 0..3 unless the colour table grows with it.
 						ilsCat.ForeColor = ILSCOLORS[(int) wx.ILS.Category];
+						ilsCat.Text = "ILS Conditions: " + wx.ILS; // the designer's text is only a sample
+						ilsCat.Height = Math.Max(ilsCat.Height, ilsCat.PreferredHeight); // a stand-in for Tahoma can be taller, and a line that does not fit is not drawn
 					}
 				}
 				if (wx.Type == WeatherDataType.METAR) {

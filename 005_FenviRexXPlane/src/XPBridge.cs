@@ -329,7 +329,7 @@ namespace FenviRex.XPlane
         {
             XPMessage comMessage = new XPMessage(XPMessageType.RadioFrequency);
             comMessage.Add((ushort)RadioType.ADF1);
-            comMessage.Add(ConvertNAVCOM(freq));
+            comMessage.Add(ConvertNAVCOM(freq.Contains(".") ? freq : freq + ".0")); // kHz are typed whole, as FSUIPC takes them
             comMessage.Add((ushort)0);     // Course (N/A)            
             Send(comMessage);
             ProcessACK(comMessage.ID, new ACKReceipt(delegate { this.SendLogMessage(String.Format("ADF1 radio set to {0}", freq)); }));
