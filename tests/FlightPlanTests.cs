@@ -84,26 +84,23 @@ namespace FenviRex.Tests {
             Assert.Equal(wps, fp.Waypoints.Count);
         }
 
-        // What mnuOpenFlightPlan_Click does with the plan (frmMain.5)
-        static void Apply(FlightPlan fp) {
-            Main.info.AirportD = fp.AirportD;
-            Main.info.AirportA = fp.AirportA;
-            if (fp.AirportL != null) Main.info.AirportL = fp.AirportL;
-            Main.info.CruiseAltitude = fp.CruiseAltitude;
-            Main.info.Route = fp.Route;
-            if (!string.IsNullOrEmpty(fp.Remarks)) Main.info.Remarks = fp.Remarks;
-        }
+        // The main window with the equipment choices start-up gives it, which UpdateFlightInfo selects from
+        static frmMain Window() { var form = new frmMain(); Main.SetComboChoices(form.EquipmentList, Main.config.EquipmentTypes, "-", "-"); return form; }
+
+        // Clicks File > item on form, typing path into the file dialog it shows
+        void Click(frmMain form, SimVersion sim, string item, string path) => Dialog<object>(sim, path, () => {
+            ((ToolStripMenuItem)form.Controls.OfType<MenuStrip>().Single().Items["fileToolStripMenuItem"]).DropDownItems[item].PerformClick(); return null; });
 
         static void SetFlight(string route) {
-            Apply(new FlightPlan { AirportD = Main.config.GetAirport("KJFK"), AirportA = Main.config.GetAirport("EGLL"), AirportL = Main.config.GetAirport("EGKK"),
-                CruiseAltitude = "FL350", Route = route, Remarks = "RMK" });
-            // The plan's waypoints, which the open handler does not copy into the flight
+            Main.info = new FlightData { AirportD = Main.config.GetAirport("KJFK"), AirportA = Main.config.GetAirport("EGLL"), AirportL = Main.config.GetAirport("EGKK"),
+                CruiseAltitude = "FL350", Route = route, Remarks = "RMK" };
+            // The waypoints a plan opened from a file brings into the flight
             foreach (var (code, awy, lat, lon) in new[] { ("MERIT", "", 41.381944, -73.137222), ("PUT", "J584", 41.955833, -71.813056), ("HFD", "J584", 41.640833, -72.547222) })
                 Main.info.AddWaypoint(new NavigationAid { Code = code, Airway = awy, Type = Navaid.Fix, Latitude = lat, Longitude = lon });
         }
 
         // Saves the flight as the writer for sim and ext, checks what the dialog offered and wrote, and
-        // opens the file again: the flight keeps its airports, altitude and route.
+        // opens the file again through the File menu: the flight keeps its airports, altitude and route.
         void RoundTrip(SimVersion sim, string ext, string head, string route = "MERIT J584 HFD") {
             SetFlight(route);
             string path = Path.Combine(_dir, "KJFK-EGLL" + ext);
@@ -116,9 +113,9 @@ namespace FenviRex.Tests {
             Assert.Single(_filter.Split('|'), f => f.EndsWith("(*" + ext + ")")); // one writer per extension
             Assert.StartsWith(head, File.ReadAllText(path).TrimStart('\uFEFF', ';'));
             Assert.DoesNotContain("OLD", File.ReadAllText(path));
-            FlightPlan fp = Open(sim, Path.GetFileName(path));
-            Assert.Equal(-73.137, fp.Waypoints.Find(w => w.Code == "MERIT")?.Longitude ?? -73.137, 3);
-            Apply(fp);
+            Main.info = new FlightData { CruiseAltitude = "FL350" }; // into a new flight; .fms and .rte carry no altitude
+            using (var form = Window()) Click(form, sim, "mnuOpenFlightPlan", path);
+            Assert.Equal(-73.137, Main.info.Waypoints.Find(w => w.Code == "MERIT")?.Longitude ?? -73.137, 3);
             Assert.Equal("KJFK", Main.info.AirportD.ICAO);
             Assert.Equal("EGLL", Main.info.AirportA.ICAO);
             Assert.Equal(35000u, Main.info.CruiseFeet);
@@ -198,6 +195,24 @@ namespace FenviRex.Tests {
                 string path = Path.Combine(_dir, "menu.sfp");
                 Dialog<object>(SimVersion.FSX, path, () => { save.PerformClick(); return null; });
                 Assert.Contains("Departure=KJFK", File.ReadAllText(path));
+            }
+        }
+
+        // A plan opened from an FSX .pln and saved again keeps its route, which the writer spells from the waypoints
+        [Fact]
+        public void FileMenuSavesOpenedPlan() {
+            using (var form = Window()) {
+                SetFlight("MERIT J584 HFD");
+                Click(form, SimVersion.FSX, "mnuSaveFlightPlan", Path.Combine(_dir, "first.pln"));
+                Main.info = new FlightData();
+                Click(form, SimVersion.FSX, "mnuOpenFlightPlan", Path.Combine(_dir, "first.pln"));
+                Click(form, SimVersion.FSX, "mnuSaveFlightPlan", Path.Combine(_dir, "again.pln"));
+                Main.info = new FlightData();
+                Click(form, SimVersion.FSX, "mnuOpenFlightPlan", Path.Combine(_dir, "again.pln"));
+                Assert.Equal("KJFK", Main.info.AirportD?.ICAO);
+                Assert.Equal("EGLL", Main.info.AirportA?.ICAO);
+                Assert.Equal(35000u, Main.info.CruiseFeet);
+                Assert.Equal("MERIT J584 HFD", Main.info.Route);
             }
         }
     }

@@ -5,8 +5,8 @@ namespace FenviRex
     public class FlightRoute : RoutePair
     {
         /// <summary>
-        /// Only AddWaypoint changes this list; Waypoints hands out copies, so editing the returned
-        /// list does not change the route.
+        /// Only AddWaypoint and ClearWaypoints change this list; Waypoints hands out copies, so
+        /// editing the returned list does not change the route.
         /// </summary>
         readonly IList<NavigationAid> waypoints = new List<NavigationAid>();
 
@@ -58,6 +58,11 @@ namespace FenviRex
         public void AddWaypoint(NavigationAid nd)
         {
             this.waypoints.Add(nd);
+        }
+
+        public void ClearWaypoints()
+        {
+            this.waypoints.Clear();
         }
 
         public List<NavigationAid> Waypoints

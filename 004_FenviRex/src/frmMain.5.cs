@@ -260,6 +260,8 @@ namespace FenviRex
             }
             Main.info.CruiseAltitude = fp.CruiseAltitude;
             Main.info.Route = fp.Route;
+            Main.info.ClearWaypoints();
+            foreach (NavigationAid n in fp.Waypoints) Main.info.AddWaypoint(n);
             if (!string.IsNullOrEmpty(fp.Remarks)) Main.info.Remarks = fp.Remarks;
 
             UpdateFlightInfo();
