@@ -185,23 +185,13 @@ namespace FenviRex.Tests {
         [Fact] public void SavesXPlanePlan() => RoundTrip(SimVersion.XP10, ".fms", "I", "MERIT PUT HFD"); // no airways in .fms
         [Fact] public void SavesLevelDPlan() => RoundTrip(SimVersion.FSX, ".rte", "Flight Plan Generated");
 
-        [Fact]
-        public void FileMenuSavesPlan() {
-            using (var form = new frmMain()) {
-                var file = (ToolStripMenuItem)form.Controls.OfType<MenuStrip>().Single().Items["fileToolStripMenuItem"];
-                ToolStripItem save = file.DropDownItems["mnuSaveFlightPlan"];
-                Assert.Equal(file.DropDownItems.IndexOfKey("mnuOpenFlightPlan") + 1, file.DropDownItems.IndexOf(save));
-                SetFlight("MERIT J584 HFD");
-                string path = Path.Combine(_dir, "menu.sfp");
-                Dialog<object>(SimVersion.FSX, path, () => { save.PerformClick(); return null; });
-                Assert.Contains("Departure=KJFK", File.ReadAllText(path));
-            }
-        }
-
-        // A plan opened from an FSX .pln and saved again keeps its route, which the writer spells from the waypoints
+        // A plan opened from an FSX .pln and saved again keeps its route, which the writer spells from the waypoints;
+        // Save Flight Plan stands beside Open in the File menu
         [Fact]
         public void FileMenuSavesOpenedPlan() {
             using (var form = Window()) {
+                var file = (ToolStripMenuItem)form.Controls.OfType<MenuStrip>().Single().Items["fileToolStripMenuItem"];
+                Assert.Equal(file.DropDownItems.IndexOfKey("mnuOpenFlightPlan") + 1, file.DropDownItems.IndexOfKey("mnuSaveFlightPlan"));
                 SetFlight("MERIT J584 HFD");
                 Click(form, SimVersion.FSX, "mnuSaveFlightPlan", Path.Combine(_dir, "first.pln"));
                 Main.info = new FlightData();
