@@ -40,6 +40,10 @@ namespace FenviRex.Tests {
             Type("txtCallsign", "ACV738");
             Type("txtCruiseAlt", "FL240");
             Type("txtRoute", "MERIT HFD PUT BOSOX", "txtRoute_Leave");
+            // A typed airport outside the airline's list stays, as the flight's arrival (Mono deselects a combo item it does not hold)
+            Type("txtAirportA", "KLGA", "txtAirportA_Leave");
+            Assert.Equal("KLGA KLGA", _app.Ui(() => _app.Get<TextBox>("txtAirportA").Text) + " " + Main.info.AirportA?.ICAO);
+            Type("txtAirportA", "KBOS", "txtAirportA_Leave");
 
             // A new flight of the stand-in FSX at 60x: ~5 s at the gate, ~45 s to the KBOS gate
             _app.Sim("--speed", "60", "--gate-wait", "300");

@@ -196,9 +196,10 @@ namespace FenviRex
             // afterwards.
             Main.info.InFlight = false;
 
-            cboAirportD.SelectedItem = Main.info.AirportD;
+            // As for the equipment below: Mono deselects, clearing the airport, for an item not in the list
+            if (cboAirportD.Items.Contains(Main.info.AirportD)) cboAirportD.SelectedItem = Main.info.AirportD;
             txtAirportD.Text = Format.Code(Main.info.AirportD);
-            cboAirportA.SelectedItem = Main.info.AirportA;
+            if (cboAirportA.Items.Contains(Main.info.AirportA)) cboAirportA.SelectedItem = Main.info.AirportA;
             txtAirportA.Text = Format.Code(Main.info.AirportA);
             Main.info.InFlight = currentlyInFlight;
 
@@ -250,9 +251,9 @@ namespace FenviRex
                 txtEquipment.Text = string.Empty;
             }
 
-            if (Main.info.AirportD != null && !Main.info.AirportD.Equals(cboAirportD.SelectedItem))
+            if (Main.info.AirportD != null && !Main.info.AirportD.Equals(cboAirportD.SelectedItem) && cboAirportD.Items.Contains(Main.info.AirportD))
                 cboAirportD.SelectedItem = Main.info.AirportD;
-            if (Main.info.AirportA != null && !Main.info.AirportA.Equals(cboAirportA.SelectedItem))
+            if (Main.info.AirportA != null && !Main.info.AirportA.Equals(cboAirportA.SelectedItem) && cboAirportA.Items.Contains(Main.info.AirportA))
                 cboAirportA.SelectedItem = Main.info.AirportA;
             var currAL = cboAirportL.SelectedItem as Airport;
             if (Main.info.AirportL != null && Main.info.AirportL != currAL)
