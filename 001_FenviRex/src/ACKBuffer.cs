@@ -15,14 +15,14 @@ namespace FenviRex {
       public Boolean IsEmpty {
          get {
             lock (IDs) {
-               return IDs.Count > 0;
+               return IDs.Count == 0;
             }
          }
       }
 
       public void Clear() {
          lock (IDs) {
-            IDs.Clear(); ReceivedIDs.Clear();
+            IDs.Clear(); lock (ReceivedIDs) { ReceivedIDs.Clear(); }
          }
       }
 
