@@ -84,7 +84,7 @@ namespace FenviRex {
 
          foreach (var stn in _payload) {
             if (stn.Type == pt && stn.Weight > 0) {
-               totalWeight += (UInt32)stn.Maximum;
+               totalWeight += (UInt32)stn.Weight;
             }
          }
 
