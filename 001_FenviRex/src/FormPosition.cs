@@ -111,13 +111,13 @@ namespace FenviRex {
         public static bool EnsureVisible(Form f) {
             Rectangle rcWin = Screen.FromHandle(f.Handle).WorkingArea;
 
-            // Only the right and bottom edges are checked, measured against the working area size
-            // from its origin.
-            if ((f.Location.X + f.Size.Width > rcWin.Width) || (f.Location.Y + f.Size.Height > rcWin.Height)) {
-                // The new position is at least (1,1) even when the window is larger than the
-                // screen.
-                int newLeft = Math.Max(1, rcWin.Width - f.Size.Width),
-                    newTop = Math.Max(1, rcWin.Height - f.Size.Height);
+            // Only the right and bottom edges are checked, measured against the working area's
+            // right and bottom edges.
+            if ((f.Location.X + f.Size.Width > rcWin.Right) || (f.Location.Y + f.Size.Height > rcWin.Bottom)) {
+                // The new position is at least (1,1) inside the working area even when the window
+                // is larger than the screen.
+                int newLeft = Math.Max(rcWin.X + 1, rcWin.Right - f.Size.Width),
+                    newTop = Math.Max(rcWin.Y + 1, rcWin.Bottom - f.Size.Height);
                 f.SetDesktopLocation(newLeft, newTop);
                 return true;
             }
