@@ -144,7 +144,7 @@ namespace FenviRex {
             double Bx = Math.Cos(lat2) * Math.Cos(d_lon),
                    By = Math.Cos(lat2) * Math.Sin(d_lon),
                    lat_m = Math.Atan2(Math.Sin(lat1) + Math.Sin(lat2), Math.Sqrt((Math.Cos(lat1) + Bx) * (Math.Cos(lat1) + Bx) + By * By)),
-                   lon_m = lon1 + Math.Atan2(By, Math.Cos(lat1) + Bx);
+                   lon_m = (lon1 + Math.Atan2(By, Math.Cos(lat1) + Bx) + 3 * Math.PI) % (2 * Math.PI) - Math.PI;
 
             return new GeoPosition(lat_m * RADIAN_DEGREE, lon_m * RADIAN_DEGREE, 0);
         }
