@@ -65,13 +65,12 @@ namespace FenviRex
       _params.CopyTo( ms );
       // The name-value part is always written first, followed by the files in the order they were
       // added.
-      foreach ( var f in _files ) f.CopyTo( ms );
+      foreach ( var f in _files ) { f.Boundary = sBoundary; f.CopyTo( ms ); }
 
-      // write the end marker - only if there are file parts
-      if ( _files.Count > 0 )
+      // write the end marker
       {
-        var sb = new StringBuilder("-- ");
-        sb.Append( sBoundary ).Append ( "\r\n" );
+        var sb = new StringBuilder("--");
+        sb.Append( sBoundary ).Append ( "--\r\n" );
         var eb = Encoding.ASCII.GetBytes ( sb.ToString() );
         ms.Write ( eb, 0, eb.Length );
       }
