@@ -55,7 +55,7 @@ namespace FenviRex
         // The probe uses a TTL of 48 and allows fragmentation.
         var pr = p.Send( _addr, timeout, data, new PingOptions( 48, false ) );
         _result = pr.Status;
-        _resultTime = pr.RoundtripTime;
+        _resultTime = ( pr.Status == IPStatus.Success ) ? pr.RoundtripTime : Int64.MaxValue;
       } catch ( PingException e ) {
         // PingException wraps the real cause, so the inner exception is the one stored.
         _error = e.InnerException;
