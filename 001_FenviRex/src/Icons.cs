@@ -98,7 +98,7 @@ namespace FenviRex
       var newBmp = new Bitmap( _size.Width, _size.Height );
       using ( var g = Graphics.FromImage( newBmp ) )
       {
-        if ( hdg > 0 )
+        if ( rounded > 0 )
         {
           // Rotation is about the center: move the origin to the center, rotate, then move back.
           g.TranslateTransform( _size.Width / 2, (float) (_size.Height / 2) );
