@@ -43,10 +43,10 @@ namespace FenviRex
   public class BaseLogger : Component, Loggable, Logger
   {
     /// <summary>
-    /// The context is captured once, on the constructing thread. It is null there if that thread
-    /// has none, and Send and Post below need it to be non-null.
+    /// The context is captured once, on the constructing thread. If that thread has none,
+    /// a default SynchronizationContext is used instead.
     /// </summary>
-    private readonly SynchronizationContext _syncCtxt = SynchronizationContext.Current;
+    private readonly SynchronizationContext _syncCtxt = SynchronizationContext.Current ?? new SynchronizationContext();
     private readonly SendOrPostCallback _onLogEntry;
     private readonly string _source;
 
