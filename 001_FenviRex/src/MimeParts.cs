@@ -44,7 +44,7 @@ namespace FenviRex
     {
       // All header and value text goes through Encoding.ASCII, so any non-ASCII character is
       // written as '?'.
-      var line = new System.Text.StringBuilder( "-- " + Boundary + "\r\n" );
+      var line = new System.Text.StringBuilder( "--" + Boundary + "\r\n" );
       line.Append( ContentDisposition ).Append( "name=\"" + Name + "\"\r\n\r\n" );
       // Every pair added through Add shares this single part body.
       line.Append( _sb.ToString() ).Append( "\r\n" );
@@ -100,14 +100,16 @@ namespace FenviRex
     /// <param name="s">the stream to write to</param>
     public override void CopyTo( Stream s )
     {
-      var sb = new System.Text.StringBuilder( "-- " + Boundary + "\r\n" );
+      var sb = new System.Text.StringBuilder( "--" + Boundary + "\r\n" );
       // ContentDisposition already ends in CRLF, so Content-Type goes on its own line. The blank
       // line that follows ends the headers.
       sb.Append(ContentDisposition).Append("Content-Type: ").Append(ContentType).Append("\r\n\r\n");
       var eb = Encoding.ASCII.GetBytes( sb.ToString() );
       s.Write ( eb, 0, eb.Length );
-      // data must be non-null; the bytes are written raw straight after the headers.
+      // data must be non-null; the bytes are written raw straight after the headers, and a CRLF
+      // ends them before the next delimiter.
       s.Write ( _data, 0, _data.Length );
+      s.Write ( new byte[] { 13, 10 }, 0, 2 );
     }
   }
 }
