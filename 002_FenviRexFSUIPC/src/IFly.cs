@@ -89,9 +89,10 @@ namespace FenviRex.FSUIPC {
 				_cmdView = MemoryMappedFile.CreateOrOpen(SDK2_744_Name, CDU_SIZE + 64);
 				_cvs = _cmdView.CreateViewStream();
 				IFlyData d;
-				// Only an exception counts here; a returned SDK_STATE_OFF still leaves the
+				// Only a read failure counts here; a returned SDK_STATE_OFF still leaves the
 				// connection marked open.
-				ReadData(out d);
+				IFlyResult r = ReadData(out d);
+				if (r != IFlyResult.OK && r != IFlyResult.SDK_STATE_OFF) return r;
 				// Initialize message functions
 				_fsWindowID = new IntPtr(hWnd);
 				if (hWnd != 0) _msgID = new UIntPtr(RegisterWindowMessage(CMDMSG_Name));
