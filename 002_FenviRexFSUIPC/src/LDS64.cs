@@ -69,6 +69,7 @@ namespace FenviRex.FSUIPC {
 				// Command word 1 asks for a data read, 0 sends a control and 2 shuts the helper
 				// down. The helper writes its result code back over the same first word.
 				cvs.Write(BitConverter.GetBytes((int)1), 0, 4);
+				_lockR.Reset();
 				_lockS.Set();
 				if (!_lockR.WaitOne(75)) throw new LDSException(LDSResult.TIMEOUT);
 				byte[] r = new byte[4];
@@ -100,9 +101,14 @@ namespace FenviRex.FSUIPC {
 				// value, each four bytes long.
 				cvs.Write(BitConverter.GetBytes((int)ctl), 0, 4);
 				cvs.Write(BitConverter.GetBytes((int)value), 0, 4);
+				_lockR.Reset();
 				_lockS.Set();
 				Console.WriteLine(string.Format("Sent control {0}, value {1} to LDS", ctl, value));
-				return _lockR.WaitOne(75) ? LDSResult.OK : LDSResult.TIMEOUT;
+				if (!_lockR.WaitOne(75)) return LDSResult.TIMEOUT;
+				byte[] r = new byte[4];
+				cvs.Position = 0;
+				cvs.Read(r, 0, 4);
+				return (LDSResult)BitConverter.ToInt32(r, 0);
 			} finally {
 				sw.Stop();
 				Monitor.Exit(_lockMM);
