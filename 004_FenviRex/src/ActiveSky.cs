@@ -126,7 +126,7 @@ namespace FenviRex
                         {
                             // Only the first line is read, as a comma-separated list; entries are
                             // trimmed and empty ones skipped.
-                            var txt = srStrm.ReadLine();
+                            var txt = srStrm.ReadLine() ?? string.Empty;
                             var vals = txt.Split(new[]{','}, StringSplitOptions.RemoveEmptyEntries);
                             foreach(var val in vals)
                                 res.Add(val.Trim());  
