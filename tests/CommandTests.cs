@@ -151,6 +151,12 @@ namespace FenviRex.Tests {
                 Type(".divert"); // the aircraft is at a KJFK gate
                 Assert.Same(jfk, f.AirportL);
                 SeeLog(log, $"Alternate airport is now {Format.Airport(jfk)}");
+
+                // No airport passes the runway filter: a flight's progress update goes on
+                int min = Main.config.AirportMinRunwayFilter;
+                Main.config.AirportMinRunwayFilter = 99999;
+                f.AirportD = jfk; f.InFlight = true;
+                try { _app.Call("UpdateFlightProgress"); } finally { Main.config.AirportMinRunwayFilter = min; }
             } finally {
                 Main.SetComboChoices(combo, items.Skip(1), chosen, "-");
             }

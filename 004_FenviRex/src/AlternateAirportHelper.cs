@@ -57,7 +57,7 @@ namespace FenviRex
             Position = dst;
             // Sorting by distance lets the loop stop early once candidates move out of range.
             all.Sort(new GeoComparer(dst)); 
-            ClosestAirport = all[0];
+            ClosestAirport = all.Count > 0 ? all[0] : null;
 
             System.Collections.Generic.IDictionary<Score, Airport> results = new System.Collections.Generic.SortedDictionary<Score, Airport>();
             string dstICAO = dst is Airport ? (dst as Airport).ICAO : null;

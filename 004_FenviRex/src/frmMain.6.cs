@@ -334,6 +334,8 @@ namespace FenviRex
             lblProgFuel.Text = Format.Weight(Main.pos.Fuel, true);
             var alternates = Main.info.Alternate.Calculate(Main.pos, int.MaxValue);
             var closestN = Main.info.Alternate.ClosestAirport;
+            // No airport passes the runway filters, so there is nothing to measure against.
+            if (closestN == null) return;
             // The first computed alternate is used if there is one. Otherwise it falls back to the
             // helper's nearest airport. Whichever of the two is nearer becomes closestN.
             var closest = alternates.Count == 0 ? closestN : alternates[0];
