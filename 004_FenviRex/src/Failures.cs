@@ -86,7 +86,7 @@ namespace FenviRex
 					if(PitotHeat) failures.Add("PitotHeat");
 					// Only the first EngineCount engines are listed, so failures set on higher
 					// engines stay hidden until the count grows.
-					for(short i = 0; i < engCount; i++) {
+					for(short i = 0; i < engCount && i < engFailure.Length; i++) {
 						// Engine numbers are one-based, as the settings and the bridges count them: "Engine1" to "Rev4".
 						if(engFailure[i]) failures.Add("Engine" + (i + 1).ToString());
 						if(revFailure[i]) failures.Add("Rev" + (i + 1).ToString());
