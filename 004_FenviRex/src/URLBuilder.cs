@@ -72,10 +72,10 @@ namespace FenviRex {
       foreach (KeyValuePair<String, String> item in _params) {
         rawParams.Add(String.Format("{0}={1}", item.Key, item.Value));
       }
-      // For GET the parameters are appended with '?'. A URL that already holds a query, as in the
-      // position update, gets a second '?'.
+      // For GET the parameters are appended with '?', or with '&' to a URL that already holds a
+      // query.
       HttpWebRequest req = (HttpWebRequest) WebRequest.Create((Method != URLMethod.POST && _params.Count > 0)
-        ? String.Format("{0}?{1}", URL, String.Join("&", rawParams)) : URL);
+        ? String.Format("{0}{1}{2}", URL, URL.Contains("?") ? "&" : "?", String.Join("&", rawParams)) : URL);
       
       // IPv4 binding is forced only after some request has marked the network as validated.
       if(Main.config.NetworkValidated == NetworkStatus.Validated)
