@@ -79,7 +79,7 @@ namespace FenviRex
         /// <returns></returns>
         public FlightPlan Open()
         {
-            if (Path.GetExtension(FileName).ToLower().Substring(1) != Extension) return null;
+            if (Path.GetExtension(FileName).ToLower().TrimStart('.') != Extension) return null;
 			// Files that load as XML are FSX plans with the same extension, so they return null
 			// here and are left to FSXPlanHandler.
 			try {

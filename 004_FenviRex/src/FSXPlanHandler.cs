@@ -91,7 +91,7 @@ namespace FenviRex
         /// <returns></returns>
         public FlightPlan Open()
         {
-            if (Path.GetExtension(FileName).ToLower().Substring(1) != Extension) return null;
+            if (Path.GetExtension(FileName).ToLower().TrimStart('.') != Extension) return null;
             XmlDocument xd = new XmlDocument();
             // External entities and DTDs are not resolved while loading.
             xd.XmlResolver = null;

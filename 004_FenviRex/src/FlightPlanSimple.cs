@@ -41,9 +41,7 @@ namespace FenviRex
         /// <returns></returns>
         public FlightPlan Open()
         {
-            // A file without an extension makes Substring(1) throw, because GetExtension returns
-            // an empty string.
-            if (Path.GetExtension(FileName).ToLower().Substring(1) != Extension) return null;
+            if (Path.GetExtension(FileName).ToLower().TrimStart('.') != Extension) return null;
             FlightPlan fp = new FlightPlan();
             fp.FileName = FileName;
             // Each field is read from the SBFlightPlan section of an INI-style file; missing keys
@@ -112,7 +110,7 @@ namespace FenviRex
         public FlightPlan Open()
         {
             // Only .fms files are parsed; other extensions return null.
-            if (Path.GetExtension(FileName).ToLower().Substring(1) != Extension) return null;
+            if (Path.GetExtension(FileName).ToLower().TrimStart('.') != Extension) return null;
             FlightPlan fp = new FlightPlan();
             fp.FileName = FileName;
             using (FileStream fs = new FileStream(FileName, FileMode.Open, FileAccess.Read, FileShare.Read))

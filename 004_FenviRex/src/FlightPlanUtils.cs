@@ -148,9 +148,8 @@ namespace FenviRex
             }
 
             FlightPlanWriter writer = null;
-            // Substring(1) drops the leading dot; a name with no extension makes Substring throw
-            // here, before the try block.
-            string ext = Path.GetExtension(fd.FileName).Substring(1);
+            // TrimStart drops the leading dot; a name with no extension gives an empty string.
+            string ext = Path.GetExtension(fd.FileName).TrimStart('.');
             foreach (FlightPlanWriter r in writers)
             {
                 // An exact extension match wins and stops the search; the filter comparison is

@@ -29,7 +29,7 @@ namespace FenviRex
         {
             // Only files whose extension matches "rte" in any case are read; any other file
             // returns null so the caller can try the next reader.
-            if (Path.GetExtension(FileName).ToLower().Substring(1) != Extension)
+            if (Path.GetExtension(FileName).ToLower().TrimStart('.') != Extension)
             {
                 return null;
             }

@@ -29,7 +29,7 @@ namespace FenviRex
         {
             // Any extension other than "vfp" returns null so the next reader in the list can be
             // tried.
-            if (System.IO.Path.GetExtension(FileName).ToLower().Substring(1) != Extension)
+            if (System.IO.Path.GetExtension(FileName).ToLower().TrimStart('.') != Extension)
             {
                 return null;
             }
