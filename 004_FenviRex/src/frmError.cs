@@ -103,6 +103,7 @@ namespace FenviRex {
             lnkDetails.Visible = err.Exception != null;
 
             lblErrorText.Text = err.Title;
+            txtException.Text = string.Empty;
 
             if ( err.Exception != null ) {
                 txtException.Text = string.Format( "Target Site: {0}\n\nStack Trace:\n{1}",
