@@ -389,7 +389,7 @@ namespace FenviRex
                                         // Always a careful man ...
                                         byte[] buffer = new byte[16384];
                                         int received = s.Read (buffer, 0, buffer.Length);
-                                        while ((received > 0) && !ea.Cancel)
+                                        while ((received > 0) && !bw.CancellationPending)
                                         {
                                             count += received;
                                             file.Write (buffer, 0, received);
@@ -404,6 +404,8 @@ namespace FenviRex
                                                 lastUpdate = now;
                                             }
                                         }
+
+                                        ea.Cancel = bw.CancellationPending;
                                     }
                                 }
                             }
@@ -424,7 +426,7 @@ namespace FenviRex
                         bw.RunWorkerCompleted += (snd, ea) =>
                         {
                             Forms.Splash.DownloadProgress = -1;
-                            if (ea.Result is Exception)
+                            if (!ea.Cancelled && (ea.Result is Exception))
                             {
                                 Exception wex = ea.Result as Exception;
                                 ShowMessage (String.Format ("Cannot download incremental installer - {0}", wex.Message), MsgColors.ErrorColor, true);
@@ -817,7 +819,7 @@ namespace FenviRex
                         if (!haveOldFlight && (sf != null))
                         {
                             // Only the end of a flight will retain a position and no .flt file
-                            haveOldFlight = sf.FlightInfo.FlightComplete || fs.Remote;
+                            haveOldFlight = sf.FlightInfo.FlightComplete || ((fs != null) && fs.Remote);
                             probs.Add (String.Format ("Cannot find {0}", Path.Combine (Main.config.FSFiles, flightFn)));
                         }
                         else
