@@ -845,7 +845,7 @@ namespace FenviRex
             int gs = Math.Abs(pos.Groundspeed);
             // The parking brake is forced at most three times in total, counted by pbCheckCount,
             // and then the pilot is allowed to move.
-            if (!pos.Parked && gs < 0 && pbCheckCount < 3)
+            if (!pos.Parked && pos.Groundspeed < 0 && pbCheckCount < 3)
             {
                 pbCheckCount++;
                 bridge.ParkingBrake = true;
