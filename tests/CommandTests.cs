@@ -152,11 +152,15 @@ namespace FenviRex.Tests {
                 Assert.Same(jfk, f.AirportL);
                 SeeLog(log, $"Alternate airport is now {Format.Airport(jfk)}");
 
-                // No airport passes the runway filter: a flight's progress update goes on
+                // No airport passes the runway filter: a flight's progress update goes on, and the
+                // departure link without a bridge does nothing
                 int min = Main.config.AirportMinRunwayFilter;
+                Bridge br = Main.config.SimBridge;
                 Main.config.AirportMinRunwayFilter = 99999;
                 f.AirportD = jfk; f.InFlight = true;
                 try { _app.Call("UpdateFlightProgress"); } finally { Main.config.AirportMinRunwayFilter = min; }
+                Main.pos = null; Main.config.SimBridge = null;
+                try { _app.Call("lblAirportD_LinkClicked", _app.Window, null); } finally { Main.config.SimBridge = br; }
             } finally {
                 Main.SetComboChoices(combo, items.Skip(1), chosen, "-");
             }

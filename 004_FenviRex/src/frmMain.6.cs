@@ -783,7 +783,7 @@ namespace FenviRex
             }
 
             ShowDebugMessage("IFRVFR_CheckedChanged", true);
-            bool chkIFR = (sender == rdoIFR);
+            bool chkIFR = rdoIFR.Checked;
             Main.info.Type = (chkIFR ? FlightType.IFR : FlightType.VFR);
             lblAirportL.Visible = chkIFR;
             cboAirportL.Visible = chkIFR;
@@ -797,6 +797,8 @@ namespace FenviRex
             // Without a known position, a single connection attempt is made. The filter is rebuilt
             // only if a position can be read.
             if (Main.pos == null) {
+                if(br == null)
+                    return;
                 if(br.Connected) {
                     Main.pos = br.CurrentPosition;
                 }
