@@ -160,7 +160,7 @@ namespace FenviRex
 				txtbox.Enabled = !string.IsNullOrEmpty(wx.Data);
 				// Text over 90 characters gets a vertical scroll bar; shorter reports hide it,
 				// overriding the designer setting of Vertical.
-				txtbox.ScrollBars = wx.Data.Length > 90 ? ScrollBars.Vertical : ScrollBars.None;
+				txtbox.ScrollBars = wx.Data != null && wx.Data.Length > 90 ? ScrollBars.Vertical : ScrollBars.None;
 				if (wx.Type == WeatherDataType.METAR && ilsCat != null) {
 					ilsCat.Visible = wx.ILS != null;
 					if (wx.ILS != null) {
@@ -194,10 +194,12 @@ namespace FenviRex
 		private void frmWeather_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			Forms.Position.Save(this);
-			Hide();
-			// Closing only hides the form so it can be shown again with its state; its position is
-			// saved first.
-			e.Cancel = true;
+			if (e.CloseReason == CloseReason.UserClosing) {
+				Hide();
+				// A user close only hides the form so it can be shown again with its state; its
+				// position is saved first.
+				e.Cancel = true;
+			}
 		}
 
 		private void lbl_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
