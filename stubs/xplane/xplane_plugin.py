@@ -1,8 +1,8 @@
 #!/usr/bin/env python3
-"""Stand-in for X-Plane 11 running the fenviRex X-Plane plug-in (what 005_FenviRexXPlane talks to).
+"""Stand-in for X-Plane 11 running the fenviRex X-Plane plug-in (what FenviRexXPlane talks to).
 
 A TCP server on 127.0.0.1:15560 speaking the plug-in's frame protocol exactly as XPBridge,
-PluginMessageReader and XPMessage (005_FenviRexXPlane/src) read and write it:
+PluginMessageReader and XPMessage (FenviRexXPlane/src) read and write it:
 
     u16 0xBA3E | u32 msgID | u16 type | u32 payloadLen | payload | u16 0xABD1   (little-endian)
 
@@ -56,7 +56,7 @@ MSG_NAMES = ["Connection", "ACK", "AircraftInfo", "PositionData", "SaveFlight", 
              "ExitStatus", "RadioFrequency", "FlightPhase", "Transponder", "SetTime", "PlaySound",
              "SimMessage", "SimInfo"]
 
-# enums as 001_FenviRex/src/Enums.cs and 005's XPMessage.cs define them
+# enums as FenviRexCommon/src/Enums.cs and FenviRexXPlane's XPMessage.cs define them
 RADIO_NAMES = ["NAV1", "NAV2", "COM1", "COM2", "ADF1", "XPDR"]          # RadioType
 NAV1, NAV2, COM1, COM2, ADF1, XPDR = range(6)
 PAYLOAD_FUEL, PAYLOAD_WEIGHT, PAYLOAD_PAXCOUNT = range(3)                # PayloadOperation
