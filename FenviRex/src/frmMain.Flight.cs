@@ -193,7 +193,7 @@ namespace FenviRex
 		{
 			set
 			{
-				sbMain.Items[1].Text = String.IsNullOrEmpty(value) ? String.Empty : String.Format("Flight Phase: {0}", value);
+				sbMain.Items[(int)StatusSegments.Phase].Text = String.IsNullOrEmpty(value) ? String.Empty : String.Format("Flight Phase: {0}", value);
 			}
 		}
 		
@@ -357,7 +357,7 @@ namespace FenviRex
 			if (Main.info.FlightComplete && Main.info.CurrentPhase != FlightPhase.Aborted)
 			{
 				Main.info.CurrentPhase = FlightPhase.Complete;
-				sbMain.Items[0].Text = String.Format("Status: Complete ({0} Positions)", Main.positions.Size);
+				sbMain.Items[(int)StatusSegments.Status].Text = String.Format("Status: Complete ({0} Positions)", Main.positions.Size);
 				Airport nearestAirport = Main.config.GetClosestAiport(Main.pos);
 				// The position is treated as a real gate location only when it is more than 15
 				// from 0,0, because a position at 0,0 means the simulator gave no usable
@@ -437,7 +437,7 @@ namespace FenviRex
 					if (Main.positions.HasData)
 					{
 						Main.positions.Clear();
-						sbMain.Items[0].Text = "Status: Not Recording";
+						sbMain.Items[(int)StatusSegments.Status].Text = "Status: Not Recording";
 					}
 				}
 			}
@@ -822,7 +822,7 @@ namespace FenviRex
 			}
 
 			// update the status bar
-			sbMain.Items[0].Text = String.Format("Status: Complete ({0} Positions)", Main.positions.Size);
+			sbMain.Items[(int)StatusSegments.Status].Text = String.Format("Status: Complete ({0} Positions)", Main.positions.Size);
 			FlightPhaseName = Main.info.PhaseName;
 			InitFlightProgress();
 			UpdateFlightProgress();

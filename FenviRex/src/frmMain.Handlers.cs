@@ -349,7 +349,7 @@ namespace FenviRex
                 // The measured interval is cast to ushort, so the elapsed time passed per tick is
                 // capped by that type's range.
                 TimeSpan dt = Main.info.UpdateFlightTime(Main.pos.SimRate, (ushort)interval);
-                sbMain.Items[3].Text = string.Format("Flight Time: {0}", dt);
+                sbMain.Items[(int)StatusSegments.FlightTime].Text = string.Format("Flight Time: {0}", dt);
 
                 int maxRate = Main.config.NoAcceleration ? 1 : Main.config.MaxTimeAcceleration;
                 Main.config.SimBridge.CheckSimRate(Main.config.MinTimeAcceleation, maxRate);
@@ -704,11 +704,11 @@ namespace FenviRex
                     _updTimes.Update(UpdateEvent.Position);
                     _updTimes.Update(UpdateEvent.LoggedPosition);
                     ShowDebugMessage($"{Main.config.PositionInterval}, updateTime={sinceLastPosition}");
-                    sbMain.Items[2].Text = string.Format("Last position report: {0}", DateTime.Now.ToString("HH:mm:ss"));
+                    sbMain.Items[(int)StatusSegments.Position].Text = string.Format("Last position report: {0}", DateTime.Now.ToString("HH:mm:ss"));
                     if (!pauseStat)
                     {
                         Main.positions.AddPosition(currentPos);
-                        sbMain.Items[0].Text = string.Format("Status: Recording ({0} Positions)", Main.positions.Size);
+                        sbMain.Items[(int)StatusSegments.Status].Text = string.Format("Status: Recording ({0} Positions)", Main.positions.Size);
                         ShowDebugMessage($"Position cache = {Main.positions.Size}");
                     }
                 }
