@@ -101,9 +101,9 @@ namespace FenviRex
         if ( rounded > 0 )
         {
           // Rotation is about the center: move the origin to the center, rotate, then move back.
-          g.TranslateTransform( _size.Width / 2, (float) (_size.Height / 2) );
+          g.TranslateTransform( _size.Width / 2, _size.Height / 2 );
           g.RotateTransform( rounded );
-          g.TranslateTransform( _size.Width / -2,  (float) (_size.Height / -2) );
+          g.TranslateTransform( _size.Width / -2, _size.Height / -2 );
         }
 
         g.InterpolationMode = InterpolationMode.HighQualityBicubic;

@@ -68,7 +68,7 @@ namespace FenviRex.FSUIPC {
 				cvs.Position = 0;
 				// Command word 1 asks for a data read, 0 sends a control and 2 shuts the helper
 				// down. The helper writes its result code back over the same first word.
-				cvs.Write(BitConverter.GetBytes((int)1), 0, 4);
+				cvs.Write(BitConverter.GetBytes(1), 0, 4);
 				_lockR.Reset();
 				_lockS.Set();
 				if (!_lockR.WaitOne(75)) throw new LDSException(LDSResult.TIMEOUT);
@@ -96,11 +96,11 @@ namespace FenviRex.FSUIPC {
 			try {
 				sw.Start();
 				cvs.Position = 0;
-				cvs.Write(BitConverter.GetBytes((int)0), 0, 4);
+				cvs.Write(BitConverter.GetBytes(0), 0, 4);
 				// Each Write moves the stream Position on, so the layout is command, control,
 				// value, each four bytes long.
 				cvs.Write(BitConverter.GetBytes((int)ctl), 0, 4);
-				cvs.Write(BitConverter.GetBytes((int)value), 0, 4);
+				cvs.Write(BitConverter.GetBytes(value), 0, 4);
 				_lockR.Reset();
 				_lockS.Set();
 				Console.WriteLine(string.Format("Sent control {0}, value {1} to LDS", ctl, value));
@@ -127,7 +127,7 @@ namespace FenviRex.FSUIPC {
 			bool locked = Monitor.TryEnter(_lockMM, 125);
 			try {
 				cvs.Position = 0;
-				cvs.Write(BitConverter.GetBytes((int)2), 0, 4);
+				cvs.Write(BitConverter.GetBytes(2), 0, 4);
 				_lockS.Set();
 				// Gives the helper 225 ms to exit on its own after the shutdown word before
 				// killing it.
