@@ -151,20 +151,18 @@ namespace FenviRex
 
         private void frmMain_Resize(object sender, EventArgs e)
         {
-            // Despite its name, isMinimized is true when the window is NOT minimized; the two
-            // lines below rely on that inverted meaning.
-            bool isMinimized = WindowState != FormWindowState.Minimized;
+            bool notMinimized = WindowState != FormWindowState.Minimized;
             // The window stays in the taskbar unless HideWhenMinimized is set and the window is
             // minimized; in that case it is hidden and only the tray icon shows. Not through
             // ShowInTaskbar: its change remakes the window, under Mono restored and with Load (the
             // whole start-up) run again. Mono also repeats Resize: act on the change of state only.
-            if (Main.config.HideWhenMinimized && !isMinimized && !notifyIcon1.Visible)
+            if (Main.config.HideWhenMinimized && !notMinimized && !notifyIcon1.Visible)
             {
                 notifyIcon1.Visible = true;
                 notifyIcon1.ShowBalloonTip(2250);
                 Hide();
             }
-            else if (isMinimized) notifyIcon1.Visible = false;
+            else if (notMinimized) notifyIcon1.Visible = false;
         }
 
         private void notifyIcon1_DoubleClick(object sender, EventArgs e)
