@@ -177,6 +177,9 @@ namespace FenviRex.Tests {
                     if (!_ui.Join(20000)) Window.BeginInvoke((Action)(() => { Window.Dispose(); Application.ExitThread(); }));
                 }
                 _ui?.Join(10000);
+                // Mono's registry writes what the window saved at its close 3 s later, on a timer: the
+                // test domain is unloaded only after that, or the unload can abort the timer thread
+                Thread.Sleep(3500);
             } finally {
                 Dialogs.Dispose();
                 StopSim();

@@ -134,6 +134,7 @@ namespace FenviRex.Tests {
         // X error handler back to ours, as in StartTests
         static void Unload(ref AppDomain dom) {
             if (dom == null) return;
+            Thread.Sleep(3500); // the registry's write timer first, as in App.Dispose
             AppDomain.Unload(dom);
             dom = null;
             _ = SystemInformation.DoubleClickTime;
