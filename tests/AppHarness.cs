@@ -188,10 +188,17 @@ namespace FenviRex.Tests {
             }
         }
 
+        // An AppDomain the program ran in, unloaded after the registry's write timer, as in Dispose
+        public static void Unload(AppDomain dom) {
+            Thread.Sleep(3500);
+            AppDomain.Unload(dom);
+            TakeBackX11ErrorHandler();
+        }
+
         // After a WinForms program ran in another AppDomain: Mono's X11 driver set the process-wide X
         // error handler to that domain's; give it back to this one's, or the next X error calls into
         // the unloaded domain and the process dies
-        public static void TakeBackX11ErrorHandler() {
+        static void TakeBackX11ErrorHandler() {
             _ = SystemInformation.DoubleClickTime; // this domain's driver is up
             Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
             x11?.GetMethod("XSetErrorHandler", BindingFlags.NonPublic | BindingFlags.Static)?.Invoke(null, new[] { x11.GetField("ErrorHandler", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null) });

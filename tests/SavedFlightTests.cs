@@ -131,16 +131,10 @@ namespace FenviRex.Tests {
             }
         }
 
-        // X error handler back to ours, as in StartTests
         static void Unload(ref AppDomain dom) {
             if (dom == null) return;
-            Thread.Sleep(3500); // the registry's write timer first, as in App.Dispose
-            AppDomain.Unload(dom);
+            App.Unload(dom);
             dom = null;
-            _ = SystemInformation.DoubleClickTime;
-            Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
-            const BindingFlags S = BindingFlags.NonPublic | BindingFlags.Static;
-            x11?.GetMethod("XSetErrorHandler", S)?.Invoke(null, new[] { x11.GetField("ErrorHandler", S).GetValue(null) });
         }
 
         // Saved taxiing; X-Plane flies on; the plug-in restores it

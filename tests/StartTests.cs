@@ -34,9 +34,7 @@ namespace FenviRex.Tests {
                     "Fatal Error|FenviRex has encountered a fatal error and cannot start:\n\nfenviRex requires a client key to start."
                 }, seen);
             } finally {
-                Thread.Sleep(3500); // the registry's write timer first, as in App.Dispose
-                AppDomain.Unload(dom);
-                App.TakeBackX11ErrorHandler();
+                App.Unload(dom);
             }
         }
     }
