@@ -110,6 +110,7 @@ namespace FenviRex.Tests {
         [Fact]
         public void ConnectsToFsxAndReadsTheLoadedAircraft() {
             using var sim = new FakeFsx();
+            sim.Put(0x66D0, (byte)5); // the GSX boarding state L:var, as read: boarding in progress
             var b = sim.Bridge;
             Assert.True(b.Running);
             b.Connect();
@@ -120,6 +121,7 @@ namespace FenviRex.Tests {
             Assert.Equal(140000, ai.ZeroFuelWeight);
             Assert.Equal(174200, ai.MaxGrossWeight);
             Assert.Equal(2, ai.EngineCount);
+            Assert.True(ai.HasCapability(SimCapabilities.GSX) && !ai.HasCapability(SimCapabilities.OnGround));
             Assert.Equal(new[] { Tank.Centre, Tank.Left1, Tank.Right1 }, ai.Tanks.ToArray());
             Assert.Equal(26000, ai.GetTank(Tank.Centre).Maximum); // 4000 gal * 6.5 lb/gal
             Assert.Equal(6500, ai.GetTank(Tank.Centre).Amount);
@@ -141,8 +143,8 @@ namespace FenviRex.Tests {
             Near(-73.783, pd.Longitude);
             Assert.Equal(FakeFsx.Feet(6.5), pd.AltitudeMSL);
             Assert.InRange(pd.AltitudeAGL, 0, 10);
-            Assert.Equal(45, pd.MagneticHeading); // true heading (the bridge's naming)
-            Assert.Equal(56, pd.Heading); // magnetic
+            Assert.Equal(45, pd.Heading); // true
+            Assert.Equal(56, pd.MagneticHeading);
             Assert.Equal(FakeFsx.Knots(6), pd.Groundspeed);
             Assert.True(pd.OnGround && pd.Paused && pd.Parked && b.Paused);
             Assert.Equal(13000, pd.Fuel);
@@ -155,8 +157,8 @@ namespace FenviRex.Tests {
             Near(-72.25, pd.Longitude);
             Assert.Equal(FakeFsx.Feet(7400), pd.AltitudeMSL);
             Assert.InRange(pd.AltitudeAGL, FakeFsx.Feet(7300) - 10, FakeFsx.Feet(7300));
-            Assert.Equal(270, pd.MagneticHeading);
-            Assert.Equal(281, pd.Heading);
+            Assert.Equal(270, pd.Heading);
+            Assert.Equal(281, pd.MagneticHeading);
             Assert.Equal(280, pd.Airspeed);
             Assert.Equal(FakeFsx.Knots(221), pd.Groundspeed);
             Assert.InRange(pd.VerticalSpeed, -1502, -1498);

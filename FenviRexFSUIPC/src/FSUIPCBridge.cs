@@ -777,11 +777,11 @@ namespace FenviRex.FSUIPC
                }
             }
 
-            if (GetByte(offsets[lvarBase, 2]) > 0)
+            if (GetByte(offsets[lvarBase + 1, 2]) > 0)
                ai.Capabilities |= SimCapabilities.SimConnect;
 
             // Determine whether GSX is running
-            byte gsxStatus = GetByte(offsets[lvarBase + 1, 2]);
+            byte gsxStatus = GetByte(offsets[lvarBase, 2]);
             // Only GSX states 1 to 6 count as GSX running; 0 and 7 or more do not.
             if (gsxStatus > 0 && gsxStatus < 7)
             {
@@ -1200,7 +1200,7 @@ namespace FenviRex.FSUIPC
                break;
          }
 
-         // The SimConnect capability comes from a GSX LVAR probe, but it is kept only for the iFly
+         // The SimConnect capability comes from the RAAS LVAR probe, but it is kept only for the iFly
          // 747 and PMDG 777.
          if (ai.HasCapability(SimCapabilities.SimConnect) && ai.SDK != AircraftSDK.IFly744 && ai.SDK != AircraftSDK.PMDG777)
          {
@@ -2955,8 +2955,8 @@ namespace FenviRex.FSUIPC
             if (magneticHeading < 0) magneticHeading += 360;
             if (trueHeading < 0) trueHeading += 360;
 
-            pd.Heading = (ushort)magneticHeading;
-            pd.MagneticHeading = (ushort)trueHeading;
+            pd.Heading = (ushort)trueHeading;
+            pd.MagneticHeading = (ushort)magneticHeading;
 
             pd.Temperature = (short)((GetShort(positionData[Temp, 2])) >> 8);
             pd.Visibility = GetShort(positionData[Visibility, 2]) / 100.0;
