@@ -127,8 +127,9 @@ namespace FenviRex.Tests {
             FlightPlan fp = Open(SimVersion.FS9, "fs9.pln", "[flightplan]\r\ncruising_altitude=35000\r\ndeparture_id=KJFK, N40* 38.38`, W73* 46.73`, +000013.00,\r\n" +
                 "destination_id=EGLL, N51* 28.65`, W0* 27.68`, +000083.00,\r\nwaypoint.0=, KJFK, , KJFK, A, N40* 38.38`, W73* 46.73`, +000013.00,\r\n" +
                 "waypoint.1=K6, MERIT, , MERIT, I, N41* 22.92`, W73* 8.23`, +000000.00,\r\nwaypoint.2=K6, HFD, , HFD, V, N41* 38.45`, W72* 32.83`, +000000.00,\r\n" +
-                "waypoint.3=, EGLL, , EGLL, A, N51* 28.65`, W0* 27.68`, +000083.00,\r\n");
+                "waypoint.3=X\r\nwaypoint.4=, EGLL, , EGLL, A, N51* 28.65`, W0* 27.68`, +000083.00,\r\n");
             AssertPlan(fp, "35000", "MERIT HFD", 4);
+            Assert.Contains("waypoint.2=K6, HFD,", File.ReadAllText(fp.FileName)); // a short entry blanks itself alone
             Assert.Equal(Navaid.Airport, fp.Waypoints[0].Type);
             Assert.Equal(-73.1372, fp.Waypoints[1].Longitude, 4);
         }

@@ -107,8 +107,7 @@ namespace FenviRex
 
 			// FS9 placed SIDs at the start of the list of waypoints; check for it.
 			string sid = RegTools.ReadINI("flightplan", "sid", null, FileName);
-			// Throws when the sid key is missing, since the default is null and IndexOf runs
-			// before the empty check.
+			// A missing sid key reads as an empty string, since ReadINI never returns null.
 			if (sid.IndexOf('.') > -1) sid = sid.Substring(0, sid.IndexOf('.'));
 			if (!string.IsNullOrEmpty(sid) && NavigationAid.IsTerminalRoute(sid))
 				fp.Route = string.Format("{0} {1}", sid, fp.Route);
@@ -133,9 +132,8 @@ namespace FenviRex
 						if (n.Type != Navaid.Airport) routeNavs.Add(n.Code);
 
 					} else {
-						// Short entries are overwritten with an empty value under the index
-						// routeNavs.Count, which is not necessarily the index just read.
-						RegTools.WriteINI("flightplan", "waypoint." + routeNavs.Count.ToString(),
+						// Short entries are overwritten with an empty value.
+						RegTools.WriteINI("flightplan", "waypoint." + (i - 1).ToString(),
 						                  string.Empty, FileName);
 					}
 				}
@@ -146,7 +144,7 @@ namespace FenviRex
 			
 			// FS9 placed STARs at the end of the list of waypoints; check for it.
 			string star = RegTools.ReadINI("flightplan", "star", null, FileName);
-			// Throws when the star key is missing, for the same reason as sid.
+			// A missing star key reads as an empty string, as sid does.
 			if (star.IndexOf('.') > -1) star = star.Substring(0, star.IndexOf('.'));
 			if (!string.IsNullOrEmpty(star) && NavigationAid.IsTerminalRoute(star))
 				fp.Route = string.Format("{0} {1}", fp.Route, star);
