@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
@@ -95,6 +97,22 @@ namespace FenviRex.Tests {
             Assert.Contains($"Flight submitted to Atlantic Crossing Virtual at {link.Groups[1].Value}&va=11", _app.Log);
             App.WaitFor(() => dialogs().Contains("View Log Entry|Do you want to view your flight log entry?"), 5000, why);
             Assert.Contains($"Flight {link.Groups[2].Value} - KJFK to KBOS", (string)App.Server("flight.do?id=" + link.Groups[2].Value));
+        }
+
+        // The update loop reports while it holds the recorder lock, and the window, stopping the loop,
+        // waits for that lock: a report must not wait for the window
+        [Fact]
+        public void UpdateLoopMessagesDoNotWaitForTheWindow() {
+            _app.Idle();
+            object l = _app.Get<object>("fdrLock");
+            Monitor.Enter(l);
+            try {
+                _app.Window.BeginInvoke((Action)(() => _app.Call("StopUpdateLoop")));
+                Thread.Sleep(500);
+                Assert.True(Task.Run(() => _app.Window.ShowMessage("Cannot read position data, trying again", MsgColors.ErrorColor)).Wait(5000));
+            } finally {
+                Monitor.Exit(l);
+            }
         }
 
         // The phase rules, position by position: taxi, take-off, airborne, landed, taxi in, gate

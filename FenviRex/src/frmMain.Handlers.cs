@@ -911,8 +911,9 @@ namespace FenviRex
         {
             if (InvokeRequired)
             {
-                // Invoke blocks the calling thread until the UI thread has added the message.
-                Invoke(new ShowMessageCallback(ShowMessage), new object[] { Msg, textColor, writeToLog });
+                // BeginInvoke does not wait for the UI thread, so a caller holding fdrLock cannot
+                // deadlock with a UI thread waiting for that lock.
+                BeginInvoke(new ShowMessageCallback(ShowMessage), new object[] { Msg, textColor, writeToLog });
                 return;
             }
 
