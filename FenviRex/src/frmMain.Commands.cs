@@ -424,10 +424,10 @@ namespace FenviRex {
                         }
                     }
                     double dblDist = apt2.DistanceTo(Main.pos);
-                    // Within 20 nm the offset is 0. Otherwise it is the seconds needed at the
-                    // current groundspeed, or 350 when there is no position, e.g. 175 nm at 350 kt
-                    // gives 0.5 h, which is 1800 s.
-                    int intTimeOffset = dblDist < 20d ? 0 : (int)((dblDist / (Main.pos?.Groundspeed ?? 350)) * 3600);
+                    // Within 20 nm, or when not moving, the offset is 0. Otherwise it is the seconds
+                    // needed at the current groundspeed, or 350 when there is no position, e.g. 175 nm
+                    // at 350 kt gives 0.5 h, which is 1800 s.
+                    int intTimeOffset = dblDist < 20d || Main.pos?.Groundspeed == 0 ? 0 : (int)((dblDist / (Main.pos?.Groundspeed ?? 350)) * 3600);
                     Task<ICollection<string>> arTask = new Task<ICollection<string>>(() => {
                         return ActiveSky.GetRunways(apt2.ICAO, intTimeOffset);
                     });
