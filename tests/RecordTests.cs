@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
@@ -105,14 +104,20 @@ namespace FenviRex.Tests {
         public void UpdateLoopMessagesDoNotWaitForTheWindow() {
             _app.Idle();
             object l = _app.Get<object>("fdrLock");
-            Monitor.Enter(l);
-            try {
-                _app.Window.BeginInvoke((Action)(() => _app.Call("StopUpdateLoop")));
-                Thread.Sleep(500);
-                Assert.True(Task.Run(() => _app.Window.ShowMessage("Cannot read position data, trying again", MsgColors.ErrorColor)).Wait(5000));
-            } finally {
-                Monitor.Exit(l);
-            }
+            bool shown = false;
+            var held = new ManualResetEventSlim();
+            var loop = new Thread(() => {
+                lock (l) {
+                    held.Set();
+                    Thread.Sleep(500); // the window is stopping the loop meanwhile
+                    try { _app.Window.ShowMessage("Cannot read position data, trying again", MsgColors.ErrorColor); shown = true; } catch (ThreadInterruptedException) { }
+                }
+            });
+            loop.Start();
+            held.Wait();
+            _app.Window.BeginInvoke((Action)(() => _app.Call("StopUpdateLoop")));
+            if (!loop.Join(5000)) { loop.Interrupt(); loop.Join(); } // a deadlock, broken so the other tests run
+            Assert.True(shown);
         }
 
         // The phase rules, position by position: taxi, take-off, airborne, landed, taxi in, gate

@@ -911,9 +911,13 @@ namespace FenviRex
         {
             if (InvokeRequired)
             {
-                // BeginInvoke does not wait for the UI thread, so a caller holding fdrLock cannot
-                // deadlock with a UI thread waiting for that lock.
-                BeginInvoke(new ShowMessageCallback(ShowMessage), new object[] { Msg, textColor, writeToLog });
+                // Invoke blocks the calling thread until the UI thread has added the message; a
+                // caller holding fdrLock (the update loop) posts instead, since the UI thread may be
+                // waiting for that lock.
+                if (Monitor.IsEntered(fdrLock))
+                    BeginInvoke(new ShowMessageCallback(ShowMessage), new object[] { Msg, textColor, writeToLog });
+                else
+                    Invoke(new ShowMessageCallback(ShowMessage), new object[] { Msg, textColor, writeToLog });
                 return;
             }
 
