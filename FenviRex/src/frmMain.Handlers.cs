@@ -911,13 +911,11 @@ namespace FenviRex
         {
             if (InvokeRequired)
             {
-                // Invoke blocks the calling thread until the UI thread has added the message; a
-                // caller holding fdrLock (the update loop) posts instead, since the UI thread may be
+                // EndInvoke blocks the calling thread until the UI thread has added the message; a
+                // caller holding fdrLock (the update loop) does not wait, since the UI thread may be
                 // waiting for that lock.
-                if (Monitor.IsEntered(fdrLock))
-                    BeginInvoke(new ShowMessageCallback(ShowMessage), new object[] { Msg, textColor, writeToLog });
-                else
-                    Invoke(new ShowMessageCallback(ShowMessage), new object[] { Msg, textColor, writeToLog });
+                IAsyncResult added = BeginInvoke(new ShowMessageCallback(ShowMessage), new object[] { Msg, textColor, writeToLog });
+                if (!Monitor.IsEntered(fdrLock)) EndInvoke(added);
                 return;
             }
 
